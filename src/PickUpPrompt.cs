@@ -1,0 +1,56 @@
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// HUD prompt over the world item that can be picked up. It stays with one item until that item
+/// hides it, so overlapping pickups don't take it from each other.
+/// </summary>
+public class PickUpPrompt : MonoBehaviour
+{
+    public Transform promptedItem;
+
+    public AudioSource aud;
+
+    public Vector2 additionalOffset;
+
+    private Image img;
+
+    private RectTransform rect;
+
+    private RectTransform canvasRectTransform;
+
+    private TextMeshProUGUI text;
+
+    private void Start()
+    {
+        text = GetComponentInChildren<TextMeshProUGUI>();
+        rect = GetComponent<RectTransform>();
+        img = GetComponent<Image>();
+        canvasRectTransform = GetComponentInParent<Canvas>().GetComponent<RectTransform>();
+        aud = GetComponent<AudioSource>();
+        HidePrompt();
+    }
+
+    public void ShowPrompt(Transform pos, ItemData itemData)
+    {
+        if (promptedItem != null && promptedItem != pos)
+        {
+            return;
+        }
+        promptedItem = pos;
+        img.enabled = true;
+        text.gameObject.SetActive(true);
+        text.text = itemData.itemName;
+        Vector2 vector = Camera.main.WorldToViewportPoint(pos.position);
+        Vector2 vector2 = new Vector2(vector.x * canvasRectTransform.sizeDelta.x, vector.y * canvasRectTransform.sizeDelta.y);
+        rect.anchoredPosition = vector2 - new Vector2(480f, 270f) - additionalOffset;
+    }
+
+    public void HidePrompt()
+    {
+        promptedItem = null;
+        img.enabled = false;
+        text.gameObject.SetActive(false);
+    }
+}
