@@ -86,7 +86,7 @@ public class GrenadeThrowing : MonoBehaviour
             grenadePrefab = grenadePrefabs[0];
             return;
         }
-        if (item.item == ActiveItem.Item.defaultGrenade)
+        if (item.item == ActiveItem.Item.fragGrenade)
         {
             grenadePrefab = grenadePrefabs[0];
         }
@@ -238,7 +238,7 @@ public class GrenadeThrowing : MonoBehaviour
         rigControl.RigOn();
         changeWeapon.ChangeToEmpty(true);
         cooldown = false;
-        if (changeWeapon.inventorySystem == ChangeWeapon.InventorySystem.canStoreAll)
+        if (changeWeapon.inventorySystem == ChangeWeapon.InventorySystem.RoguelikeInventory)
         {
             changeWeapon.DestroyAfterUse();
         }

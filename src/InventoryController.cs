@@ -841,7 +841,7 @@ public class InventoryController : MonoBehaviour
     /// With randomize set, the item goes to the hovered grid and is skipped when there is none.
     /// Otherwise it goes to pos, or to the first free spot in the main grid.
     /// </summary>
-    public void AddItem(ItemData data, int itemsInStack, bool randomize, bool stack, Vector2Int? pos, ItemPickUp item)
+    public void AddItem(ItemData data, int itemsInStack, bool randomize, bool stack, Vector2Int? pos = null, ItemPickUp item = null)
     {
         if (randomize)
         {

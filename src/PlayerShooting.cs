@@ -240,7 +240,7 @@ public class PlayerShooting : MonoBehaviour
         //Firerate
         StartCoroutine(fireRate());
         //Subtract Ammo based on the type of ammo used.
-        if(changeWeapon.inventorySystem == ChangeWeapon.InventorySystem.HybridInventory)
+        if(changeWeapon.inventorySystem == ChangeWeapon.InventorySystem.RoguelikeInventory)
             inventory.SetAmmo(currentWeapon.ammoType, currentGunAmmo + currentInMagazine);
         //Change magazine state
         if(changeWeapon.inventorySystem == ChangeWeapon.InventorySystem.SurvivalInventory)
@@ -253,7 +253,7 @@ public class PlayerShooting : MonoBehaviour
     void RemoveAmmo(int amount)
     {
         // Weapon types map to itemDataRefs 0, 1 and 2; any other weapon removes nothing.
-        if (currentWeapon.weapon == Gun.Weapon.revolver)
+        if (currentWeapon.weapon == Gun.Weapon.pistol)
         {
             inventoryController.RemoveMultipleItems(inventoryController.itemDataRefs[0], amount);
         }
@@ -439,8 +439,8 @@ public class PlayerShooting : MonoBehaviour
             }
         }
         
-        // In hybrid inventory, shooting stops while the mouse is over a UI graphic.
-        if(changeWeapon.inventorySystem == ChangeWeapon.InventorySystem.HybridInventory && !CheckUIRaycast())
+        // In the slot inventory, shooting stops while the mouse is over a UI graphic.
+        if(changeWeapon.inventorySystem == ChangeWeapon.InventorySystem.RoguelikeInventory && !CheckUIRaycast())
             return;
 
         if (!otherWeapon)
