@@ -1,0 +1,93 @@
+// The host's build list and the builders of each scene the game loads, made of blank placeholders
+// as the scene and prefab files would have held them: objects, components, serialized field
+// values, prefabs and assets, with no art.
+using System;
+using System.IO;
+using UnityEngine;
+using UnityEngine.Audio;
+using UnityEngine.Hosting;
+using UnityEngine.UIElements;
+
+public static partial class Scenes
+{
+    public static readonly string[] BuildList =
+    {
+        "MainMenu_Puppet", "EscapePod_Puppet", "Inventory(test)_Puppet", "Build1_Puppet",
+        "EndScreen_Puppet", "Credits_Puppet", "Build1", "EnemyAITest 1"
+    };
+
+    private static AudioMixer mixer;
+    private static AudioMixerGroup mixerGroup;
+
+    /// <summary>
+    /// Registers the build list and the session's shared assets; call it after each Host.Reset.
+    /// </summary>
+    public static void Register()
+    {
+        Host.Layer(7, "RoomCollider");
+        Host.Layer(8, "GravityGunned");
+        Host.Layer(9, "DoorMarker");
+        mixer = Host.Mixer("AudioMixer", "Volume", "Music", "SFX", "PitchBend2");
+        mixerGroup = Host.MixerGroup(mixer, "Master");
+        Host.Resource("AudioMixer", mixerGroup);
+        Action[] builders = { MainMenu, null, null, null, null, null, null, null };
+        for (int i = 0; i < BuildList.Length; i++)
+        {
+            Host.AddScene(BuildList[i], builders[i]);
+        }
+    }
+
+    internal static GameObject Obj(string name, params Type[] components) => Host.Create(name, components);
+
+    internal static GameObject Obj(GameObject parent, string name, params Type[] components) => Host.Child(parent, name, components);
+
+    internal static GameObject Prefab(string name, params Type[] components) => Host.Prefab(name, components);
+
+    /// <summary>
+    /// Sets serialized fields by name, as the scene file would: Wire(target, "field", value, ...).
+    /// </summary>
+    internal static T Wire<T>(T target, params object[] namesAndValues)
+    {
+        for (int i = 0; i < namesAndValues.Length; i += 2)
+        {
+            Host.Set(target, (string)namesAndValues[i], namesAndValues[i + 1]);
+        }
+        return target;
+    }
+
+    internal static T Get<T>(GameObject go) where T : Component => go.GetComponent<T>();
+
+    internal static VisualTreeAsset View(string name) => Host.Uxml(Path.Combine(AppContext.BaseDirectory, "UI", name + ".uxml"));
+
+    internal static AudioClip Clip(string name, float seconds = 1f) => Host.Clip(name, seconds);
+
+    internal static AudioClip[] Clips(string name, int count, float seconds = 1f)
+    {
+        AudioClip[] clips = new AudioClip[count];
+        for (int i = 0; i < count; i++)
+        {
+            clips[i] = Clip(name + i, seconds);
+        }
+        return clips;
+    }
+
+    internal static T Asset<T>(string name) where T : UnityEngine.Object => Host.Asset<T>(name);
+
+    private static void MainMenu()
+    {
+        GameObject howToPlay = Obj("HowToPlayCanvas", typeof(RectTransform), typeof(Canvas));
+        GameObject menu = Obj("MainMenu", typeof(UIDocument), typeof(AudioSource), typeof(SaveData), typeof(AudioManager), typeof(MenuController));
+        Get<UIDocument>(menu).visualTreeAsset = View("MainMenu");
+        Wire(Get<AudioManager>(menu), "audioMixer", mixer, "saveData", Get<SaveData>(menu));
+        Wire(Get<MenuController>(menu),
+            "settingsTemplate", View("Settings"),
+            "audioSettings", View("AudioSettings"),
+            "qualitySettingsTemplate", View("QualitySettings"),
+            "creditsTemplate", View("Credits"),
+            "howToPlayCanvas", howToPlay,
+            "audioMixer", mixer,
+            "saveData", Get<SaveData>(menu),
+            "audioManager", Get<AudioManager>(menu),
+            "ac", new[] { Clip("MenuClick", 0.2f), Clip("MenuChange", 0.2f) });
+    }
+}
