@@ -20,6 +20,15 @@ public abstract class GameTest : IDisposable
         Host.Output = null;
         Host.Reset();
         SaveFolder = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+        Restart();
+    }
+
+    /// <summary>
+    /// A fresh start of the program on the same save folder.
+    /// </summary>
+    protected void Restart()
+    {
+        Host.Reset();
         Host.SaveFolder = SaveFolder;
         Host.Seed(7);
         Scenes.Register();
@@ -31,6 +40,8 @@ public abstract class GameTest : IDisposable
     }
 
     protected static void Load(string scene) => Host.LoadScene(scene);
+
+    protected static string ActiveScene => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
 
     protected static void Wait(float seconds) => Host.Wait(seconds);
 
