@@ -17,6 +17,7 @@ public static partial class Scenes
     };
 
     private static AudioMixer mixer;
+    private static Catalog catalog;
     private static AudioMixerGroup mixerGroup;
 
     /// <summary>
@@ -30,7 +31,8 @@ public static partial class Scenes
         mixer = Host.Mixer("AudioMixer", "Volume", "Music", "SFX", "PitchBend2");
         mixerGroup = Host.MixerGroup(mixer, "Master");
         Host.Resource("AudioMixer", mixerGroup);
-        Action[] builders = { MainMenu, null, null, null, null, null, null, null };
+        catalog = new Catalog();
+        Action[] builders = { MainMenu, null, null, Dungeon, null, null, null, null };
         for (int i = 0; i < BuildList.Length; i++)
         {
             Host.AddScene(BuildList[i], builders[i]);
@@ -56,6 +58,29 @@ public static partial class Scenes
     }
 
     internal static T Get<T>(GameObject go) where T : Component => go.GetComponent<T>();
+
+    /// <summary>
+    /// A UGUI object at a screen position (pixels, 1920 by 1080) with a size.
+    /// </summary>
+    internal static GameObject Ui(GameObject parent, string name, float x, float y, float w, float h, params Type[] components)
+    {
+        Type[] all = new Type[components.Length + 1];
+        all[0] = typeof(RectTransform);
+        components.CopyTo(all, 1);
+        GameObject go = parent != null ? Obj(parent, name, all) : Obj(name, all);
+        go.transform.position = new Vector3(x, y, 0f);
+        ((RectTransform)go.transform).sizeDelta = new Vector2(w, h);
+        return go;
+    }
+
+    internal static BoxCollider Box(GameObject go, Vector3 size, Vector3 center, bool trigger = false)
+    {
+        BoxCollider box = go.GetComponent<BoxCollider>() ?? go.AddComponent<BoxCollider>();
+        box.size = size;
+        box.center = center;
+        box.isTrigger = trigger;
+        return box;
+    }
 
     internal static VisualTreeAsset View(string name) => Host.Uxml(Path.Combine(AppContext.BaseDirectory, "UI", name + ".uxml"));
 

@@ -76,7 +76,11 @@ namespace UnityEngine
         public bool isTrigger
         {
             get => m_IsTrigger;
-            set => m_IsTrigger = value;
+            set
+            {
+                m_IsTrigger = value;
+                Engine.Changed();
+            }
         }
 
         public Rigidbody attachedRigidbody => GetComponentInParent<Rigidbody>(true);
@@ -103,13 +107,21 @@ namespace UnityEngine
         public Vector3 center
         {
             get => m_Center;
-            set => m_Center = value;
+            set
+            {
+                m_Center = value;
+                Engine.Changed();
+            }
         }
 
         public Vector3 size
         {
             get => m_Size;
-            set => m_Size = value;
+            set
+            {
+                m_Size = value;
+                Engine.Changed();
+            }
         }
 
         internal override Shape WorldShape() => Box(m_Center, m_Size);
@@ -123,13 +135,21 @@ namespace UnityEngine
         public Vector3 center
         {
             get => m_Center;
-            set => m_Center = value;
+            set
+            {
+                m_Center = value;
+                Engine.Changed();
+            }
         }
 
         public float radius
         {
             get => m_Radius;
-            set => m_Radius = value;
+            set
+            {
+                m_Radius = value;
+                Engine.Changed();
+            }
         }
 
         internal override Shape WorldShape()
@@ -149,19 +169,31 @@ namespace UnityEngine
         public Vector3 center
         {
             get => m_Center;
-            set => m_Center = value;
+            set
+            {
+                m_Center = value;
+                Engine.Changed();
+            }
         }
 
         public float radius
         {
             get => m_Radius;
-            set => m_Radius = value;
+            set
+            {
+                m_Radius = value;
+                Engine.Changed();
+            }
         }
 
         public float height
         {
             get => m_Height;
-            set => m_Height = value;
+            set
+            {
+                m_Height = value;
+                Engine.Changed();
+            }
         }
 
         internal override Shape WorldShape()
@@ -179,7 +211,11 @@ namespace UnityEngine
         public Mesh sharedMesh
         {
             get => m_Mesh;
-            set => m_Mesh = value;
+            set
+            {
+                m_Mesh = value;
+                Engine.Changed();
+            }
         }
 
         internal override Shape WorldShape() => m_Mesh != null ? Box(m_Mesh.bounds.center, m_Mesh.bounds.size) : Box(Vector3.zero, Vector3.one);
@@ -194,19 +230,31 @@ namespace UnityEngine
         public Vector3 center
         {
             get => m_Center;
-            set => m_Center = value;
+            set
+            {
+                m_Center = value;
+                Engine.Changed();
+            }
         }
 
         public float radius
         {
             get => m_Radius;
-            set => m_Radius = value;
+            set
+            {
+                m_Radius = value;
+                Engine.Changed();
+            }
         }
 
         public float height
         {
             get => m_Height;
-            set => m_Height = value;
+            set
+            {
+                m_Height = value;
+                Engine.Changed();
+            }
         }
 
         public Vector3 velocity { get; private set; }

@@ -99,7 +99,7 @@ namespace UnityEngine
 
         public void SetParent(Transform p, bool worldPositionStays)
         {
-            if (p == m_Parent)
+            if (p == m_Parent || (p != null && p.IsChildOf(this)))
             {
                 return;
             }

@@ -131,9 +131,40 @@ namespace UnityEngine.UI
 
 namespace UnityEngine
 {
+    public enum RenderMode
+    {
+        ScreenSpaceOverlay,
+        ScreenSpaceCamera,
+        WorldSpace
+    }
+
+    /// <summary>
+    /// A root overlay canvas has its transform driven to cover the screen, as Unity does.
+    /// </summary>
     public class Canvas : Behaviour
     {
         [SerializeField] private Camera m_WorldCamera;
+        [SerializeField] private RenderMode m_RenderMode;
+
+        public RenderMode renderMode
+        {
+            get => m_RenderMode;
+            set => m_RenderMode = value;
+        }
+
+        internal override void OnStubEnable()
+        {
+            if (m_RenderMode == RenderMode.ScreenSpaceOverlay && transform.parent == null)
+            {
+                transform.position = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
+                transform.rotation = Quaternion.identity;
+                transform.localScale = Vector3.one;
+                if (transform is RectTransform rect)
+                {
+                    rect.sizeDelta = new Vector2(Screen.width, Screen.height);
+                }
+            }
+        }
 
         public Camera worldCamera
         {
