@@ -30,7 +30,7 @@ public static partial class Scenes
         mixer = Host.Mixer("AudioMixer", "Volume", "Music", "SFX", "PitchBend2");
         mixerGroup = Host.MixerGroup(mixer, "Master");
         Host.Resource("AudioMixer", mixerGroup);
-        Action[] builders = { MainMenu, null, null, null, null, null, null, null };
+        Action[] builders = { MainMenu, EscapePod, null, null, null, null, null, null };
         for (int i = 0; i < BuildList.Length; i++)
         {
             Host.AddScene(BuildList[i], builders[i]);
