@@ -16,14 +16,6 @@ public class EscapePodTests : GameTest
 
     private static bool Open(EPButtonIdentifier b) => b.GetComponent<Button>().interactable;
 
-    private static void SkipIntro()
-    {
-        Load("EscapePod_Puppet");
-        Wait(0.1f);
-        Host.Key(KeyCode.Space);
-        Wait(3.5f);
-    }
-
     [Fact]
     public void IntroWaitsForAKeyThenShowsTheScreensAndCamera()
     {
@@ -133,7 +125,10 @@ public class EscapePodTests : GameTest
     [Fact]
     public void PauseMenuInThePod()
     {
-        SkipIntro();
+        Load("EscapePod_Puppet");
+        Wait(0.1f);
+        Host.Key(KeyCode.Space);
+        Wait(3.5f);
         Host.Key(KeyCode.Escape);
         Assert.Equal(0f, Time.timeScale);
         Assert.False(Host.Find("Screen").GetComponent<MeshCollider>().enabled);
