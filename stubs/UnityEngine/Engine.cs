@@ -122,6 +122,37 @@ namespace UnityEngine
             return m;
         }
 
+        private static readonly Dictionary<string, bool> implemented = new Dictionary<string, bool>();
+
+        static Engine()
+        {
+            AppDomain.CurrentDomain.AssemblyLoad += (sender, args) => implemented.Clear();
+        }
+
+        /// <summary>
+        /// Whether any loaded script type defines this message, so the physics step can skip the
+        /// ones nothing listens to.
+        /// </summary>
+        internal static bool Implemented(string name)
+        {
+            if (!implemented.TryGetValue(name, out bool found))
+            {
+                found = AppDomain.CurrentDomain.GetAssemblies().SelectMany(a =>
+                {
+                    try
+                    {
+                        return a.GetTypes();
+                    }
+                    catch (ReflectionTypeLoadException e)
+                    {
+                        return e.Types.Where(t => t != null).ToArray();
+                    }
+                }).Any(t => typeof(MonoBehaviour).IsAssignableFrom(t) && Method(t, name) != null);
+                implemented[name] = found;
+            }
+            return found;
+        }
+
         internal static object Call(Object target, string name, object arg = null)
         {
             if (!(target is MonoBehaviour))
@@ -152,6 +183,15 @@ namespace UnityEngine
         internal static void Send(GameObject go, string name, object arg, bool requireActive)
         {
             if (go == null || go.destroyed || (requireActive && !go.activeInHierarchy))
+            {
+                return;
+            }
+            bool any = false;
+            for (int i = 0; i < go.components.Count && !any; i++)
+            {
+                any = go.components[i] is MonoBehaviour && Method(go.components[i].GetType(), name) != null;
+            }
+            if (!any)
             {
                 return;
             }

@@ -38,6 +38,7 @@ namespace UnityEngine
         public Quaternion rotation;
         public Vector3 half;
         public float radius;
+        public bool aligned;
 
         public Vector3 Min => center - Extent;
         public Vector3 Max => center + Extent;
@@ -96,7 +97,15 @@ namespace UnityEngine
             }
         }
 
-        private protected Shape Box(Vector3 center, Vector3 size) => new Shape { center = transform.TransformPoint(center), rotation = transform.rotation, half = Vector3.Scale(size, AbsScale) * 0.5f };
+        private protected Shape Box(Vector3 center, Vector3 size)
+        {
+            Quaternion r = transform.rotation;
+            Vector3 half = Vector3.Scale(size, AbsScale) * 0.5f;
+            Vector3 x = r * Vector3.right;
+            Vector3 y = r * Vector3.up;
+            bool aligned = Mathf.Abs(y.y) > 0.99999f && (Mathf.Abs(x.x) > 0.99999f || Mathf.Abs(x.z) > 0.99999f);
+            return new Shape { center = transform.TransformPoint(center), rotation = r, half = half, aligned = aligned };
+        }
     }
 
     public class BoxCollider : Collider
@@ -430,8 +439,27 @@ namespace UnityEngine
 
         private static readonly HashSet<(int, int)> ignoredLayers = new HashSet<(int, int)>();
         private static readonly Dictionary<(Collider, Collider), bool> contacts = new Dictionary<(Collider, Collider), bool>();
-        private static List<(Collider c, Shape s)> cache;
-        private static (int, int) cacheKey;
+        private static List<Entry> cache;
+        private static int cacheVersion;
+        private static int cacheChanges;
+
+        private sealed class Entry
+        {
+            public Collider c;
+            public Shape s;
+            public Vector3 min;
+            public Vector3 max;
+            public Rigidbody rb;
+            public int stamp;
+
+            public void Update()
+            {
+                s = c.WorldShape();
+                min = s.Min;
+                max = s.Max;
+                stamp = Transform.Changes;
+            }
+        }
 
         internal static void Reset()
         {
@@ -453,15 +481,40 @@ namespace UnityEngine
             }
         }
 
-        public static bool GetIgnoreLayerCollision(int layer1, int layer2) => ignoredLayers.Contains((Math.Min(layer1, layer2), Math.Max(layer1, layer2)));
+        public static bool GetIgnoreLayerCollision(int layer1, int layer2) => ignoredLayers.Count > 0 && ignoredLayers.Contains((Math.Min(layer1, layer2), Math.Max(layer1, layer2)));
 
-        private static List<(Collider c, Shape s)> Colliders()
+        /// <summary>
+        /// The enabled colliders with their world shapes; a shape is worked out again only when a
+        /// transform above its collider has changed.
+        /// </summary>
+        private static List<Entry> Colliders()
         {
-            var key = (Engine.Version, Transform.Changes);
-            if (cache == null || key != cacheKey)
+            if (cache == null || cacheVersion != Engine.Version)
             {
-                cache = Engine.FindAll(typeof(Collider)).Cast<Collider>().Where(c => c.enabled).Select(c => (c, c.WorldShape())).ToList();
-                cacheKey = key;
+                cache = new List<Entry>();
+                foreach (Object o in Engine.FindAll(typeof(Collider)))
+                {
+                    Collider c = (Collider)o;
+                    if (c.enabled)
+                    {
+                        Entry e = new Entry { c = c, rb = c.attachedRigidbody };
+                        e.Update();
+                        cache.Add(e);
+                    }
+                }
+                cacheVersion = Engine.Version;
+                cacheChanges = Transform.Changes;
+            }
+            else if (cacheChanges != Transform.Changes)
+            {
+                foreach (Entry e in cache)
+                {
+                    if (e.c.transform.ChangedSince(e.stamp))
+                    {
+                        e.Update();
+                    }
+                }
+                cacheChanges = Transform.Changes;
             }
             return cache;
         }
@@ -487,18 +540,19 @@ namespace UnityEngine
                 return hits.ToArray();
             }
             Vector3 dir = direction.normalized;
-            foreach (var (c, s) in Colliders())
+            foreach (Entry e in Colliders())
             {
+                Collider c = e.c;
                 if ((layerMask & (1 << c.gameObject.layer)) == 0 || (c.isTrigger && !queriesHitTriggers))
                 {
                     continue;
                 }
-                if (Geometry.Ray(s, origin, dir, maxDistance, out float t, out Vector3 n, out Vector3 local))
+                if (Geometry.Ray(e.s, origin, dir, maxDistance, out float t, out Vector3 n, out Vector3 local))
                 {
                     Vector2 uv = Vector2.zero;
-                    if (c is MeshCollider && !s.sphere)
+                    if (c is MeshCollider && !e.s.sphere)
                     {
-                        uv = new Vector2(local.x / (2f * s.half.x) + 0.5f, local.y / (2f * s.half.y) + 0.5f);
+                        uv = new Vector2(local.x / (2f * e.s.half.x) + 0.5f, local.y / (2f * e.s.half.y) + 0.5f);
                     }
                     hits.Add(new RaycastHit { point = origin + dir * t, normal = n, distance = t, collider = c, textureCoord = uv });
                 }
@@ -509,12 +563,13 @@ namespace UnityEngine
         public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = AllLayers)
         {
             Shape probe = new Shape { sphere = true, center = position, radius = radius, rotation = Quaternion.identity };
-            return Colliders().Where(x => (layerMask & (1 << x.c.gameObject.layer)) != 0 && (!x.c.isTrigger || queriesHitTriggers) && Geometry.Overlap(probe, x.s, out _, out _)).Select(x => x.c).ToArray();
+            return Colliders().Where(e => (layerMask & (1 << e.c.gameObject.layer)) != 0 && (!e.c.isTrigger || queriesHitTriggers) && Geometry.Overlap(probe, e.s, out _, out _)).Select(e => e.c).ToArray();
         }
 
         internal static void Step()
         {
             float dt = Time.fixedDeltaTime;
+            List<Entry> solid = null;
             foreach (Rigidbody rb in Engine.FindAll(typeof(Rigidbody)).Cast<Rigidbody>().ToList())
             {
                 if (rb.isKinematic || rb.destroyed)
@@ -531,25 +586,33 @@ namespace UnityEngine
                 rb.velocity = v;
                 if (v.sqrMagnitude > 0f)
                 {
+                    solid = solid ?? Colliders().Where(e => !e.c.isTrigger && (e.rb == null || e.rb.isKinematic)).ToList();
                     rb.transform.position += v * dt;
-                    Settle(rb);
+                    Settle(rb, solid);
                 }
             }
             Contacts();
         }
 
-        private static void Settle(Rigidbody rb)
+        private static void Settle(Rigidbody rb, List<Entry> solid)
         {
-            List<Collider> own = rb.GetComponentsInChildren<Collider>().Where(c => c.enabled && !c.isTrigger && c.attachedRigidbody == rb).ToList();
-            foreach (Collider mine in own)
+            foreach (Collider mine in rb.GetComponentsInChildren<Collider>())
             {
-                foreach (var (c, s) in Colliders())
+                if (!mine.enabled || mine.isTrigger || mine.attachedRigidbody != rb)
                 {
-                    if (c.isTrigger || c.attachedRigidbody == rb || GetIgnoreLayerCollision(mine.gameObject.layer, c.gameObject.layer) || (c.attachedRigidbody != null && !c.attachedRigidbody.isKinematic))
+                    continue;
+                }
+                foreach (Entry e in solid)
+                {
+                    Shape s = mine.WorldShape();
+                    Vector3 min = s.Min;
+                    Vector3 max = s.Max;
+                    if (max.x < e.min.x || min.x > e.max.x || max.y < e.min.y || min.y > e.max.y || max.z < e.min.z || min.z > e.max.z
+                        || e.rb == rb || GetIgnoreLayerCollision(mine.gameObject.layer, e.c.gameObject.layer))
                     {
                         continue;
                     }
-                    if (Geometry.Overlap(mine.WorldShape(), s, out Vector3 normal, out float depth) && depth > 0f)
+                    if (Geometry.Overlap(s, e.s, out Vector3 normal, out float depth) && depth > 0f)
                     {
                         rb.transform.position += rb.Frozen(normal * depth);
                         float into = Vector3.Dot(rb.velocity, normal);
@@ -564,56 +627,47 @@ namespace UnityEngine
 
         private static void Contacts()
         {
-            List<(Collider c, Shape s)> all = Colliders().Where(x => !x.c.destroyed).OrderBy(x => x.s.Min.x).ToList();
+            List<Entry> all = Colliders().Where(e => !e.c.destroyed).OrderBy(e => e.min.x).ToList();
             HashSet<(Collider, Collider)> now = new HashSet<(Collider, Collider)>();
-            List<(Collider a, Collider b, Vector3 n)> pairs = new List<(Collider, Collider, Vector3)>();
+            List<(Collider a, Collider b, Vector3 n, Vector3 point)> pairs = new List<(Collider, Collider, Vector3, Vector3)>();
             for (int i = 0; i < all.Count; i++)
             {
-                Vector3 amin = all[i].s.Min;
-                Vector3 amax = all[i].s.Max;
-                for (int j = i + 1; j < all.Count && all[j].s.Min.x <= amax.x; j++)
+                Entry ea = all[i];
+                for (int j = i + 1; j < all.Count && all[j].min.x <= ea.max.x; j++)
                 {
-                    Vector3 bmin = all[j].s.Min;
-                    Vector3 bmax = all[j].s.Max;
-                    if (bmax.y < amin.y || bmin.y > amax.y || bmax.z < amin.z || bmin.z > amax.z)
+                    Entry eb = all[j];
+                    if (eb.max.y < ea.min.y || eb.min.y > ea.max.y || eb.max.z < ea.min.z || eb.min.z > ea.max.z)
                     {
                         continue;
                     }
-                    Collider a = all[i].c;
-                    Collider b = all[j].c;
-                    if (GetIgnoreLayerCollision(a.gameObject.layer, b.gameObject.layer))
+                    bool trigger = ea.c.isTrigger || eb.c.isTrigger;
+                    if ((ea.rb != null && ea.rb == eb.rb) || (!trigger && ea.rb == null && eb.rb == null)
+                        || GetIgnoreLayerCollision(ea.c.gameObject.layer, eb.c.gameObject.layer))
                     {
                         continue;
                     }
-                    Rigidbody ra = a.attachedRigidbody;
-                    Rigidbody rbody = b.attachedRigidbody;
-                    bool trigger = a.isTrigger || b.isTrigger;
-                    if (ra != null && ra == rbody)
+                    if (Geometry.Overlap(ea.s, eb.s, out Vector3 n, out _))
                     {
-                        continue;
-                    }
-                    if (!trigger && ra == null && rbody == null)
-                    {
-                        continue;
-                    }
-                    if (Geometry.Overlap(all[i].s, all[j].s, out Vector3 n, out _))
-                    {
+                        Collider a = ea.c;
+                        Collider b = eb.c;
+                        Vector3 point = eb.s.center;
                         if (a.id > b.id)
                         {
                             (a, b) = (b, a);
                             n = -n;
+                            point = ea.s.center;
                         }
                         now.Add((a, b));
-                        pairs.Add((a, b, n));
+                        pairs.Add((a, b, n, point));
                     }
                 }
             }
-            foreach (var (a, b, n) in pairs)
+            foreach (var (a, b, n, point) in pairs)
             {
                 bool trigger = a.isTrigger || b.isTrigger;
                 string phase = contacts.ContainsKey((a, b)) ? "Stay" : "Enter";
                 contacts[(a, b)] = trigger;
-                Notify(a, b, trigger, phase, n);
+                Notify(a, b, trigger, phase, n, point);
             }
             foreach (var pair in contacts.Keys.ToList())
             {
@@ -623,7 +677,7 @@ namespace UnityEngine
                     contacts.Remove(pair);
                     if (Alive(pair.Item1) && Alive(pair.Item2))
                     {
-                        Notify(pair.Item1, pair.Item2, trigger, "Exit", Vector3.zero);
+                        Notify(pair.Item1, pair.Item2, trigger, "Exit", Vector3.zero, Vector3.zero);
                     }
                 }
             }
@@ -631,20 +685,24 @@ namespace UnityEngine
 
         private static bool Alive(Collider c) => !c.destroyed && c.enabled && c.gameObject.activeInHierarchy;
 
-        private static void Notify(Collider a, Collider b, bool trigger, string phase, Vector3 normalTowardA)
+        private static void Notify(Collider a, Collider b, bool trigger, string phase, Vector3 normalTowardA, Vector3 point)
         {
+            string message = (trigger ? "OnTrigger" : "OnCollision") + phase;
+            if (!Engine.Implemented(message))
+            {
+                return;
+            }
             if (trigger)
             {
-                Deliver(a, "OnTrigger" + phase, b);
-                Deliver(b, "OnTrigger" + phase, a);
+                Deliver(a, message, b);
+                Deliver(b, message, a);
             }
             else
             {
                 Vector3 va = a.attachedRigidbody != null ? a.attachedRigidbody.velocity : Vector3.zero;
                 Vector3 vb = b.attachedRigidbody != null ? b.attachedRigidbody.velocity : Vector3.zero;
-                Vector3 point = b.WorldShape().center;
-                Deliver(a, "OnCollision" + phase, new Collision { collider = b, relativeVelocity = va - vb, contacts = new[] { new ContactPoint { point = point, normal = normalTowardA } } });
-                Deliver(b, "OnCollision" + phase, new Collision { collider = a, relativeVelocity = vb - va, contacts = new[] { new ContactPoint { point = point, normal = -normalTowardA } } });
+                Deliver(a, message, new Collision { collider = b, relativeVelocity = va - vb, contacts = new[] { new ContactPoint { point = point, normal = normalTowardA } } });
+                Deliver(b, message, new Collision { collider = a, relativeVelocity = vb - va, contacts = new[] { new ContactPoint { point = point, normal = -normalTowardA } } });
             }
         }
 
@@ -741,6 +799,26 @@ namespace UnityEngine
         {
             normal = Vector3.up;
             depth = 0f;
+            if (a.aligned && b.aligned)
+            {
+                Vector3 amin = a.Min, amax = a.Max, bmin = b.Min, bmax = b.Max;
+                depth = float.MaxValue;
+                for (int i = 0; i < 3; i++)
+                {
+                    float overlap = Mathf.Min(amax[i], bmax[i]) - Mathf.Max(amin[i], bmin[i]);
+                    if (overlap < -1e-5f)
+                    {
+                        return false;
+                    }
+                    if (overlap < depth)
+                    {
+                        depth = overlap;
+                        normal = Vector3.zero;
+                        normal[i] = a.center[i] >= b.center[i] ? 1f : -1f;
+                    }
+                }
+                return true;
+            }
             if (a.sphere && b.sphere)
             {
                 Vector3 d = a.center - b.center;
@@ -785,27 +863,32 @@ namespace UnityEngine
                 normal = a.sphere ? world : -world;
                 return depth >= 0f;
             }
-            Vector3[] axesA = { a.rotation * Vector3.right, a.rotation * Vector3.up, a.rotation * Vector3.forward };
-            Vector3[] axesB = { b.rotation * Vector3.right, b.rotation * Vector3.up, b.rotation * Vector3.forward };
-            Vector3 between = a.center - b.center;
-            depth = float.MaxValue;
-            List<Vector3> axes = new List<Vector3>(axesA);
-            axes.AddRange(axesB);
-            foreach (Vector3 x in axesA)
+            Span<Vector3> axes = stackalloc Vector3[15];
+            axes[0] = a.rotation * Vector3.right;
+            axes[1] = a.rotation * Vector3.up;
+            axes[2] = a.rotation * Vector3.forward;
+            axes[3] = b.rotation * Vector3.right;
+            axes[4] = b.rotation * Vector3.up;
+            axes[5] = b.rotation * Vector3.forward;
+            int count = 6;
+            for (int i = 0; i < 3; i++)
             {
-                foreach (Vector3 y in axesB)
+                for (int j = 3; j < 6; j++)
                 {
-                    Vector3 c = Vector3.Cross(x, y);
+                    Vector3 c = Vector3.Cross(axes[i], axes[j]);
                     if (c.sqrMagnitude > 1e-8f)
                     {
-                        axes.Add(c.normalized);
+                        axes[count++] = c.normalized;
                     }
                 }
             }
-            foreach (Vector3 axis in axes)
+            Vector3 between = a.center - b.center;
+            depth = float.MaxValue;
+            for (int k = 0; k < count; k++)
             {
-                float ra = Project(a, axesA, axis);
-                float rb = Project(b, axesB, axis);
+                Vector3 axis = axes[k];
+                float ra = a.half.x * Mathf.Abs(Vector3.Dot(axes[0], axis)) + a.half.y * Mathf.Abs(Vector3.Dot(axes[1], axis)) + a.half.z * Mathf.Abs(Vector3.Dot(axes[2], axis));
+                float rb = b.half.x * Mathf.Abs(Vector3.Dot(axes[3], axis)) + b.half.y * Mathf.Abs(Vector3.Dot(axes[4], axis)) + b.half.z * Mathf.Abs(Vector3.Dot(axes[5], axis));
                 float distance = Vector3.Dot(between, axis);
                 float overlap = ra + rb - Mathf.Abs(distance);
                 if (overlap < -1e-5f)
@@ -820,7 +903,5 @@ namespace UnityEngine
             }
             return true;
         }
-
-        private static float Project(Shape s, Vector3[] axes, Vector3 axis) => s.half.x * Mathf.Abs(Vector3.Dot(axes[0], axis)) + s.half.y * Mathf.Abs(Vector3.Dot(axes[1], axis)) + s.half.z * Mathf.Abs(Vector3.Dot(axes[2], axis));
     }
 }

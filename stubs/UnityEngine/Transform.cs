@@ -18,6 +18,19 @@ namespace UnityEngine
         private Transform m_Parent;
         internal readonly List<Transform> children = new List<Transform>();
         internal static int Changes;
+        internal int stamp;
+
+        internal bool ChangedSince(int since)
+        {
+            for (Transform t = this; t != null; t = t.m_Parent)
+            {
+                if (t.stamp > since)
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
 
         public Vector3 localPosition
         {
@@ -25,7 +38,7 @@ namespace UnityEngine
             set
             {
                 m_LocalPosition = value;
-                Changes++;
+                stamp = ++Changes;
             }
         }
 
@@ -35,7 +48,7 @@ namespace UnityEngine
             set
             {
                 m_LocalRotation = value.normalized;
-                Changes++;
+                stamp = ++Changes;
             }
         }
 
@@ -45,7 +58,7 @@ namespace UnityEngine
             set
             {
                 m_LocalScale = value;
-                Changes++;
+                stamp = ++Changes;
             }
         }
 
@@ -109,7 +122,7 @@ namespace UnityEngine
             bool wasActive = gameObject.activeInHierarchy;
             m_Parent?.children.Remove(this);
             m_Parent = p;
-            Changes++;
+            stamp = ++Changes;
             p?.children.Add(this);
             if (worldPositionStays)
             {
@@ -211,7 +224,7 @@ namespace UnityEngine
             m_LocalPosition = from.m_LocalPosition;
             m_LocalRotation = from.m_LocalRotation;
             m_LocalScale = from.m_LocalScale;
-            Changes++;
+            stamp = ++Changes;
         }
     }
 
