@@ -41,6 +41,21 @@ public abstract class GameTest : IDisposable
 
     protected static void Load(string scene) => Host.LoadScene(scene);
 
+    /// <summary>
+    /// Writes the map's choice, as a star-map button does, and plays Build1_Puppet until the
+    /// level is generated.
+    /// </summary>
+    protected void StartLevel(int size = 0, int reward = 0)
+    {
+        File.WriteAllText(SavePath("MapData.json"), "{\"mapSize\":" + size + ",\"mapBiome\":2,\"mapReward\":" + reward + ",\"mapFilth\":1,\"mapDensity\":2}");
+        Load("Build1_Puppet");
+        for (int i = 0; i < 1200 && !(Find<GeneratorV2>() is GeneratorV2 g && g.GenerationDone); i++)
+        {
+            Host.Frame();
+        }
+        Assert.True(Find<GeneratorV2>().GenerationDone);
+    }
+
     protected static string ActiveScene => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
 
     protected static void Wait(float seconds) => Host.Wait(seconds);
