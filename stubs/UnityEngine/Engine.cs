@@ -10,6 +10,9 @@ using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
+    /// <summary>
+    /// Coroutines resume in the order they last yielded, as Unity queues them.
+    /// </summary>
     internal static class Engine
     {
         internal const int DontDestroyHandle = 1;
@@ -442,6 +445,8 @@ namespace UnityEngine
                     return;
                 }
                 c.resumeFrame = FrameCount + 1;
+                coroutines.Remove(c);
+                coroutines.Add(c);
                 switch (current)
                 {
                     case WaitForSeconds w:
