@@ -152,6 +152,10 @@ public class PauseMenu : MonoBehaviour
 
         }
         player = GameObject.FindGameObjectWithTag("Player");
+        // ResumeGame below needs the dungeon's inventory, which is spawned with the player.
+        if(dungeon == true && inventory == null){
+            inventory = FindAnyObjectByType<InventoryController>();
+        }
 
         // The sliders, mixer parameter names and value labels go to AudioManager together, so the
         // three argument groups must stay in the same master, music, SFX order.
