@@ -25,11 +25,13 @@ public static partial class Scenes
         Wire(Get<PlayerSpawn>(spawn), "player", PlayerPrefab(ChangeWeapon.InventorySystem.SurvivalInventory, false), "Camera", CameraPrefab(),
             "SurvivalInventory", InventoryPrefab(true), "DeathScreen", DeathScreenPrefab());
         spawn.SetActive(false);
+        GameObject pause = PauseMenuObject(Get<SaveData>(generator), null);
+        pause.SetActive(false);
         Ui(null, "LoadingScreen", 960f, 540f, 1920f, 1080f, typeof(Canvas), typeof(Image), typeof(loadingScreenDisable));
 
         TileSet set = TileSetAsset("TileSet");
         Wire(Get<GeneratorV2>(generator), "tileSet1", set, "tileSet2", set, "tileSet3", set, "DoorMarker", DoorMarker(), "GenerationPoint", anchor,
-            "randomSize", true, "RandomMinSize", 3, "RandomMaxSize", 5, "SizeX", 3, "SizeY", 3, "enableAfterGeneration", new[] { spawn });
+            "randomSize", true, "RandomMinSize", 3, "RandomMaxSize", 5, "SizeX", 3, "SizeY", 3, "enableAfterGeneration", new[] { spawn, pause });
     }
 
     private static TileSet TileSetAsset(string name)

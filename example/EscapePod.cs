@@ -34,6 +34,23 @@ public static partial class Scenes
         return button;
     }
 
+    /// <summary>
+    /// The pause menu with its views, AudioManager and how-to-play canvas, saving through the given
+    /// SaveData or, without one, its own.
+    /// </summary>
+    private static GameObject PauseMenuObject(SaveData saveData, GameObject screen)
+    {
+        GameObject howToPlay = Obj("HowToPlayCanvas", typeof(RectTransform), typeof(Canvas));
+        GameObject pause = Obj("PauseMenu", typeof(UIDocument), typeof(AudioSource), typeof(AudioManager), typeof(PauseMenu));
+        saveData = saveData ?? pause.AddComponent<SaveData>();
+        Get<UIDocument>(pause).visualTreeAsset = View("PauseMenu");
+        Wire(Get<AudioManager>(pause), "audioMixer", mixer, "saveData", saveData);
+        Wire(Get<PauseMenu>(pause), "settingsTemplate", View("Settings"), "audioSettings", View("AudioSettings"), "concedeRunTemplate", View("ConcedeRun"),
+            "howToPlayCanvas", howToPlay, "audioManager", Get<AudioManager>(pause), "audioMixer", mixer, "saveData", saveData,
+            "screen", screen, "ac", new[] { Clip("MenuClick", 0.2f) });
+        return pause;
+    }
+
     private static void EscapePod()
     {
         GameObject buttonPrefab = MapButton();
@@ -64,13 +81,7 @@ public static partial class Scenes
         Get<AudioSource>(Obj("MonitorAudio", typeof(AudioSource))).clip = Clip("MonitorHum", 10f);
         Obj("SoundFX", typeof(AudioSource));
 
-        GameObject howToPlay = Obj("HowToPlayCanvas", typeof(RectTransform), typeof(Canvas));
-        GameObject pause = Obj("PauseMenu", typeof(UIDocument), typeof(AudioSource), typeof(SaveData), typeof(AudioManager), typeof(PauseMenu));
-        Get<UIDocument>(pause).visualTreeAsset = View("PauseMenu");
-        Wire(Get<AudioManager>(pause), "audioMixer", mixer, "saveData", Get<SaveData>(pause));
-        Wire(Get<PauseMenu>(pause), "settingsTemplate", View("Settings"), "audioSettings", View("AudioSettings"), "concedeRunTemplate", View("ConcedeRun"),
-            "howToPlayCanvas", howToPlay, "audioManager", Get<AudioManager>(pause), "audioMixer", mixer, "saveData", Get<SaveData>(pause),
-            "screen", screen, "ac", new[] { Clip("MenuClick", 0.2f) });
+        PauseMenuObject(null, screen);
 
         GameObject info = Obj("SmallScreenCanvas", typeof(RectTransform), typeof(Canvas), typeof(SmallScreenInfo));
         SmallScreenInfo smallInfo = Get<SmallScreenInfo>(info);
