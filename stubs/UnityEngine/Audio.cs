@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine's audio: AudioSource playback state (a clip plays until Stop or its
-// length passes), AudioClip lengths, and AudioMixer exposed parameters. Nothing is heard; every
-// Play and PlayOneShot is recorded for the host.
+// length passes; playOnAwake, off unless set, plays on enable), AudioClip lengths, and AudioMixer
+// exposed parameters. Nothing is heard; every Play and PlayOneShot is recorded for the host.
 using System.Collections.Generic;
 using UnityEngine.Audio;
 
@@ -25,6 +25,7 @@ namespace UnityEngine
         [SerializeField] private float m_Volume = 1f;
         [SerializeField] private float m_Pitch = 1f;
         [SerializeField] private bool m_Loop;
+        [SerializeField] private bool m_PlayOnAwake;
         [SerializeField] private float m_SpatialBlend;
         [SerializeField] private AudioMixerGroup m_Output;
         private float position = -1f;
@@ -54,6 +55,12 @@ namespace UnityEngine
             set => m_Loop = value;
         }
 
+        public bool playOnAwake
+        {
+            get => m_PlayOnAwake;
+            set => m_PlayOnAwake = value;
+        }
+
         public float spatialBlend
         {
             get => m_SpatialBlend;
@@ -67,6 +74,14 @@ namespace UnityEngine
         }
 
         public bool isPlaying => position >= 0f || oneShots.Count > 0;
+
+        internal override void OnStubEnable()
+        {
+            if (m_PlayOnAwake)
+            {
+                Play();
+            }
+        }
 
         internal static void Reset()
         {

@@ -302,6 +302,7 @@ namespace UnityEngine
 
         public Vector3 velocity { get; set; }
         public Vector3 angularVelocity { get; set; }
+        internal Vector3 impact;
 
         public float mass
         {
@@ -583,7 +584,7 @@ namespace UnityEngine
                 }
                 v *= 1f / (1f + rb.drag * dt);
                 v = rb.Frozen(v);
-                rb.velocity = v;
+                rb.velocity = rb.impact = v;
                 if (v.sqrMagnitude > 0f)
                 {
                     solid = solid ?? Colliders().Where(e => !e.c.isTrigger && (e.rb == null || e.rb.isKinematic)).ToList();
@@ -699,12 +700,14 @@ namespace UnityEngine
             }
             else
             {
-                Vector3 va = a.attachedRigidbody != null ? a.attachedRigidbody.velocity : Vector3.zero;
-                Vector3 vb = b.attachedRigidbody != null ? b.attachedRigidbody.velocity : Vector3.zero;
+                Vector3 va = Impact(a.attachedRigidbody);
+                Vector3 vb = Impact(b.attachedRigidbody);
                 Deliver(a, message, new Collision { collider = b, relativeVelocity = va - vb, contacts = new[] { new ContactPoint { point = point, normal = normalTowardA } } });
                 Deliver(b, message, new Collision { collider = a, relativeVelocity = vb - va, contacts = new[] { new ContactPoint { point = point, normal = -normalTowardA } } });
             }
         }
+
+        private static Vector3 Impact(Rigidbody rb) => rb == null ? Vector3.zero : rb.isKinematic ? rb.velocity : rb.impact;
 
         private static void Deliver(Collider self, string message, object arg)
         {
