@@ -30,6 +30,7 @@ public static partial class Scenes
         TileSet set = TileSetAsset("TileSet");
         Wire(Get<GeneratorV2>(generator), "tileSet1", set, "tileSet2", set, "tileSet3", set, "DoorMarker", DoorMarker(), "GenerationPoint", anchor,
             "randomSize", true, "RandomMinSize", 3, "RandomMaxSize", 5, "SizeX", 3, "SizeY", 3, "enableAfterGeneration", new[] { spawn });
+        Ambience(Get<GeneratorV2>(generator));
     }
 
     private static TileSet TileSetAsset(string name)
@@ -202,6 +203,7 @@ public static partial class Scenes
         GameObject crate = Prefab("Crate", typeof(MeshRenderer), typeof(Rigidbody), typeof(CollisionList), typeof(DynamicProp), typeof(GravityGunnable));
         crate.tag = "prop";
         Box(crate, Vector3.one, new Vector3(0f, 0.5f, 0f));
+        PropSounds(crate);
         return crate;
     }
 

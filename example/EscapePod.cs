@@ -62,7 +62,6 @@ public static partial class Scenes
         GameObject small = Obj("SmallScreen", typeof(MeshRenderer), typeof(ScreenOnSmallScreen));
         Wire(Get<ScreenOnSmallScreen>(small), "waitTime", 0.5f, "m_renderer", Get<MeshRenderer>(small), "materials", Materials("SmallScreen"));
         Get<AudioSource>(Obj("MonitorAudio", typeof(AudioSource))).clip = Clip("MonitorHum", 10f);
-        Obj("SoundFX", typeof(AudioSource));
 
         GameObject howToPlay = Obj("HowToPlayCanvas", typeof(RectTransform), typeof(Canvas));
         GameObject pause = Obj("PauseMenu", typeof(UIDocument), typeof(AudioSource), typeof(SaveData), typeof(AudioManager), typeof(PauseMenu));

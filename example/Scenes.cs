@@ -33,9 +33,11 @@ public static partial class Scenes
         Host.Resource("AudioMixer", mixerGroup);
         catalog = new Catalog();
         Action[] builders = { MainMenu, EscapePod, null, Dungeon, null, null, LegacyDungeon, null };
+        GameObject music = MusicPlayerPrefab();
         for (int i = 0; i < BuildList.Length; i++)
         {
-            Host.AddScene(BuildList[i], builders[i]);
+            Action build = builders[i];
+            Host.AddScene(BuildList[i], () => { build?.Invoke(); MusicChecker(music); });
         }
     }
 
