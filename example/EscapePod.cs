@@ -79,7 +79,6 @@ public static partial class Scenes
         GameObject small = Obj("SmallScreen", typeof(MeshRenderer), typeof(ScreenOnSmallScreen));
         Wire(Get<ScreenOnSmallScreen>(small), "waitTime", 0.5f, "m_renderer", Get<MeshRenderer>(small), "materials", Materials("SmallScreen"));
         Get<AudioSource>(Obj("MonitorAudio", typeof(AudioSource))).clip = Clip("MonitorHum", 10f);
-        Obj("SoundFX", typeof(AudioSource));
 
         PauseMenuObject(null, screen);
 
