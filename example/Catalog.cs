@@ -94,11 +94,13 @@ public sealed class Catalog
     }
 
     /// <summary>
-    /// A world item of this kind: ItemPickUp on a small box with a Rigidbody.
+    /// A world item of this kind: ItemPickUp on a small box with a Rigidbody; a prefab, or a scene
+    /// object under parent.
     /// </summary>
-    public static GameObject Pickup(ItemData data, int count)
+    public static GameObject Pickup(ItemData data, int count, GameObject parent = null)
     {
-        GameObject go = Prefab(data.itemName + " pickup", typeof(BoxCollider), typeof(Rigidbody), typeof(ItemPickUp));
+        System.Type[] parts = { typeof(BoxCollider), typeof(Rigidbody), typeof(ItemPickUp) };
+        GameObject go = parent != null ? Obj(parent, data.itemName + " pickup", parts) : Prefab(data.itemName + " pickup", parts);
         Get<BoxCollider>(go).size = new Vector3(0.4f, 0.4f, 0.4f);
         Wire(Get<ItemPickUp>(go), "itemData", data, "itemsInStack", count, "rb", Get<Rigidbody>(go));
         return go;

@@ -25,11 +25,17 @@ public static partial class Scenes
         Wire(Get<PlayerSpawn>(spawn), "player", PlayerPrefab(ChangeWeapon.InventorySystem.SurvivalInventory, false), "Camera", CameraPrefab(),
             "SurvivalInventory", InventoryPrefab(true), "DeathScreen", DeathScreenPrefab());
         spawn.SetActive(false);
+        GameObject loot = Obj("Pickups");
+        Catalog.Pickup(catalog.MediumAmmo, 7, loot).transform.position = new Vector3(2.5f, 0.2f, -4f);
+        Catalog.Pickup(catalog.LightAmmo, 40, loot).transform.position = new Vector3(-2.5f, 0.2f, -4f);
+        Catalog.Pickup(catalog.SmallHealth, 1, loot).transform.position = new Vector3(2.5f, 0.2f, -6.5f);
+        Catalog.Pickup(catalog.Rifle, 1, loot).transform.position = new Vector3(-2.5f, 0.2f, -6.5f);
+        loot.SetActive(false);
         Ui(null, "LoadingScreen", 960f, 540f, 1920f, 1080f, typeof(Canvas), typeof(Image), typeof(loadingScreenDisable));
 
         TileSet set = TileSetAsset("TileSet");
         Wire(Get<GeneratorV2>(generator), "tileSet1", set, "tileSet2", set, "tileSet3", set, "DoorMarker", DoorMarker(), "GenerationPoint", anchor,
-            "randomSize", true, "RandomMinSize", 3, "RandomMaxSize", 5, "SizeX", 3, "SizeY", 3, "enableAfterGeneration", new[] { spawn });
+            "randomSize", true, "RandomMinSize", 3, "RandomMaxSize", 5, "SizeX", 3, "SizeY", 3, "enableAfterGeneration", new[] { spawn, loot });
     }
 
     private static TileSet TileSetAsset(string name)
@@ -49,6 +55,9 @@ public static partial class Scenes
         set.DoorWallTiles = new[] { Prefab("Doorway", typeof(MeshRenderer)) };
         set.StartingRoom = CustomRoom("StartingRoom", true, false);
         set.EndRoom = CustomRoom("EndRoom", false, false);
+        GameObject exit = Obj(set.EndRoom, "Exit", typeof(loadSceneOnTouch));
+        exit.transform.localPosition = new Vector3(0f, 0f, 3f * Tile);
+        Box(exit, new Vector3(2f, 2f, 1f), new Vector3(0f, 1f, 0f), true);
         set.SideRoom = CustomRoom("SideRoom", false, false);
         set.ExtraRooms = new[] { CustomRoom("ExtraRoom", false, true) };
         set.CustomMiddleRooms = new[] { CustomRoom("MiddleRoom", false, true) };
