@@ -57,7 +57,8 @@ public class ItemGrid : MonoBehaviour
 
     /// <summary>
     /// Fails outside the grid or over more than one item; a single item in the way is taken off
-    /// the grid and handed back in overlapItem.
+    /// the grid and handed back in overlapItem, to go where the placed item came from. It fails
+    /// too when that item would not fit there.
     /// </summary>
     public bool PlaceItem(InventoryItem inventoryItem, int posX, int posY, ref InventoryItem overlapItem)
     {
@@ -79,7 +80,17 @@ public class ItemGrid : MonoBehaviour
             CleanGridReference(overlapItem);
         }
 
+        int fromX = inventoryItem.onGridPositionX;
+        int fromY = inventoryItem.onGridPositionY;
         PlaceItem(inventoryItem, posX, posY);
+        if (overlapItem != null && !(BoundaryCheck(fromX, fromY, overlapItem.itemData.width, overlapItem.itemData.height)
+            && CheckAvailableSpace(fromX, fromY, overlapItem.itemData.width, overlapItem.itemData.height)))
+        {
+            CleanGridReference(inventoryItem);
+            PlaceItem(overlapItem, overlapItem.onGridPositionX, overlapItem.onGridPositionY);
+            overlapItem = null;
+            return false;
+        }
         return true;
     }
 
