@@ -88,6 +88,8 @@ public class ItemGrid : MonoBehaviour
         {
             CleanGridReference(inventoryItem);
             PlaceItem(overlapItem, overlapItem.onGridPositionX, overlapItem.onGridPositionY);
+            inventoryItem.onGridPositionX = fromX;
+            inventoryItem.onGridPositionY = fromY;
             overlapItem = null;
             return false;
         }

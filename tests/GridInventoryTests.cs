@@ -165,12 +165,13 @@ public class GridInventoryTests : GameTest
         Assert.Equal("PPLL", Map());
         Host.Key(KeyCode.Tab);
         Host.Enter(Grid);
-        Drag(3, 0, 9, 4);
-        Drag(9, 4, 0, 0);
-        Assert.Equal("PPL", Map());
+        Drag(2, 0, 9, 4);
+        Drag(9, 4, 1, 0);
+        Drag(0, 0, 0, 0);
+        Assert.Equal("PP.L", Map());
         Drag(0, 0, 9, 4);
-        Drag(2, 0, 1, 0);
-        Assert.Equal(".LPP////.........L", Map());
+        Drag(3, 0, 1, 0);
+        Assert.Equal(".L.PP////.........L", Map());
         Assert.Equal(15, Stack(1, 0));
         NoErrors();
     }
