@@ -213,9 +213,6 @@ public class PauseMenu : MonoBehaviour
             {
                 player.GetComponent<PlayerHealth>().TogglePlayerMovement(false);
 
-            }else {
-                player.GetComponent<PlayerHealth>().TogglePlayerMovement(true);
-
             }
 
             // Escape does nothing once the player's health reaches zero, so the pause menu cannot
