@@ -185,6 +185,7 @@ public static partial class Scenes
         collider.AddComponent<BoxCollider>().size = new Vector3(0.8f, 1f, 1f);
         Get<Rigidbody>(collider).constraints = RigidbodyConstraints.FreezeAll;
         Wire(roomV2, "IsCustom", true, "roomCollider", collider, "addToOutgoingDoors", doors, "SizeX", 3, "SizeY", 3);
+        RoomContent(room, name, near);
         return room;
     }
 

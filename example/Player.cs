@@ -171,6 +171,7 @@ public static partial class Scenes
         GameObject prompt = Ui(inv, "PickUpPrompt", 0f, 0f, 200f, 60f, typeof(Image), typeof(AudioSource), typeof(PickUpPrompt));
         Get<AudioSource>(prompt).clip = Clip("PickUp", 0.3f);
         Ui(prompt, "Text", 0f, 0f, 200f, 60f, typeof(TextMeshProUGUI));
+        LootPromptObject(inv);
 
         GameObject hotbar = Ui(hud, "Hotbar", 960f, 80f, 400f, 128f, typeof(GridHotbar));
         System.Collections.Generic.List<TextMeshProUGUI> numbers = new System.Collections.Generic.List<TextMeshProUGUI>();

@@ -77,10 +77,7 @@ public class MusicTests : GameTest
         Host.Send(grenade, "PlayBeep");
         Assert.Equal("Beep", Host.Sounds.Last().clip);
 
-        Host.Hold(KeyCode.W);
-        Wait(2f);
-        Host.Release(KeyCode.W);
-        EnemySounds enemy = Find<EnemySounds>();
+        EnemySounds enemy = Object.Instantiate(Find<GeneratorV2>().GetTileSet().Enemies[0]).GetComponentInChildren<EnemySounds>();
         Wait(6f);
         Assert.StartsWith("EnemyIdle", Assert.Single(Heard(enemy)));
         Host.Send(enemy.gameObject, "AlertSound");
