@@ -32,6 +32,7 @@ public static partial class Scenes
         TileSet set = TileSetAsset("TileSet");
         Wire(Get<GeneratorV2>(generator), "tileSet1", set, "tileSet2", set, "tileSet3", set, "DoorMarker", DoorMarker(), "GenerationPoint", anchor,
             "randomSize", true, "RandomMinSize", 3, "RandomMaxSize", 5, "SizeX", 3, "SizeY", 3, "enableAfterGeneration", new[] { spawn, pause });
+        DungeonProps(Get<GeneratorV2>(generator), set);
     }
 
     private static TileSet TileSetAsset(string name)

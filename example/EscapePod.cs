@@ -82,6 +82,7 @@ public static partial class Scenes
         Obj("SoundFX", typeof(AudioSource));
 
         PauseMenuObject(null, screen);
+        PodProps(screen, canvas);
 
         GameObject info = Obj("SmallScreenCanvas", typeof(RectTransform), typeof(Canvas), typeof(SmallScreenInfo));
         SmallScreenInfo smallInfo = Get<SmallScreenInfo>(info);
