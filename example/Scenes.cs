@@ -32,7 +32,7 @@ public static partial class Scenes
         mixerGroup = Host.MixerGroup(mixer, "Master");
         Host.Resource("AudioMixer", mixerGroup);
         catalog = new Catalog();
-        Action[] builders = { MainMenu, EscapePod, InventoryTest, Dungeon, null, null, LegacyDungeon, null };
+        Action[] builders = { MainMenu, EscapePod, InventoryTest, Dungeon, null, null, LegacyDungeon, EnemyTest };
         for (int i = 0; i < BuildList.Length; i++)
         {
             Host.AddScene(BuildList[i], builders[i]);

@@ -12,8 +12,6 @@ using Xunit;
 
 public class PropTests : GameTest
 {
-    private static Transform At(string path) => Host.Find(path)?.transform;
-
     [Fact]
     public void WorldPropsAndEffectsPlayInTheDungeonAndThePod()
     {
@@ -42,7 +40,7 @@ public class PropTests : GameTest
         Transform sign = Find<spin>().transform, fan = Find<FanRotate>().transform, eye = Find<EyeSpinning>().transform, player = Find<PlayerHealth>().transform;
         List<float> turns = new List<float>(), blinks = new List<float>();
         Host.Frame();
-        Assert.NotNull(At("StartRoomFittings/Steam"));
+        Assert.NotNull(Host.Find("StartRoomFittings/Steam"));
         DeathTexts death = Find<DeathTexts>();
         Assert.Contains(death.GetComponent<TextMeshProUGUI>().text, death.text);
         for (int i = 0; i < 600 || (i < 3000 && !blinks.SkipWhile(w => w <= 99f).Any(w => w < 1f)); i++)
@@ -53,7 +51,7 @@ public class PropTests : GameTest
             turns.Add(Mathf.DeltaAngle(y, fan.eulerAngles.y) / 6f);
             blinks.Add(eye.GetComponent<SkinnedMeshRenderer>().GetBlendShapeWeight(0));
         }
-        Assert.Null(At("StartRoomFittings/Steam"));
+        Assert.Null(Host.Find("StartRoomFittings/Steam"));
         Assert.True(fan.up == Vector3.up);
         Assert.All(turns, t => Assert.InRange(t, 0f, 2f));
         Assert.InRange(turns.Count(t => Mathf.Abs(t - 1f) < 1e-3f), turns.Count * 3 / 4, turns.Count * 5 / 6);
@@ -98,12 +96,86 @@ public class PropTests : GameTest
         Assert.All(Regex.Matches(runs, "(?<=1)0+(?=1)"), m => Assert.InRange(m.Length / 60f, 0.49f, 2.93f));
         Assert.Equal(on.Skip(runs.IndexOf('0')), playing.Skip(runs.IndexOf('0')));
 
-        Transform screen = At("Screen");
+        Transform screen = Host.Find("Screen").transform;
         Vector3 view = Camera.main.WorldToViewportPoint(screen.TransformPoint(new Vector3(0f, 0f, -0.5f)));
         PointerEventData pointer = new PointerEventData(null) { position = new Vector2(view.x * Screen.width, view.y * Screen.height) };
         Find<MapScreen>().Raycast(pointer, new List<RaycastResult>());
         Assert.Equal(512f, pointer.position.x, 1);
         Assert.Equal(256f, pointer.position.y, 1);
+        NoErrors();
+    }
+
+    private static GameObject Spawned => Object.FindObjectsOfType<MeshRenderer>().Select(r => r.gameObject).FirstOrDefault(g => g.name == "Cube(Clone)" || g.name == "Sphere(Clone)");
+
+    private static void Space(System.Func<bool> done)
+    {
+        for (int i = 0; i < 3 && !done(); i++)
+        {
+            Host.Key(KeyCode.Space);
+        }
+        Assert.True(done());
+    }
+
+    [Fact]
+    public void TestSceneToolsSpawnMoveReloadAndReport()
+    {
+        QualitySettings.SetQualityLevel(0);
+        Load("EnemyAITest 1");
+        Host.Frame();
+        float start = Time.time;
+        Assert.Equal(3, QualitySettings.GetQualityLevel());
+        TextMeshProUGUI text = Host.Find("Canvas/Text").GetComponent<TextMeshProUGUI>();
+        Host.Press(Host.Find("Canvas/Button"));
+        Assert.Equal("Error: Please make a selection", text.text);
+        Assert.True(Host.SetUi("Canvas/DropdownWithoutPlaceholder", "1") && Host.SetUi("Canvas/DropdownWithPlaceholder", "2"));
+        Host.Press(Host.Find("Canvas/Button"));
+        Assert.Equal("Selected values:\n1 - 2", text.text);
+
+        Host.Key(KeyCode.X);
+        Host.Key(KeyCode.Z);
+        Assert.Equal(new Vector3(-8f, 0f, 8f), Host.Find("Enemy(Clone)").transform.position);
+        Assert.Equal(new Vector3(-8f, 0f, 8f), Host.Find("Leaper(Clone)").transform.position);
+        Wait(4.8f);
+        Assert.NotNull(Host.Find("FallingCrate"));
+        Wait(0.3f);
+        Assert.Null(Host.Find("FallingCrate"));
+
+        Transform player = Host.Find("Player").transform, arm = player.Find("CameraBoomArm");
+        Host.Hold(KeyCode.D);
+        Wait(1.6f);
+        Host.Release(KeyCode.D);
+        Assert.True(player.position == new Vector3(8f, 0f, 0f));
+        Space(() => Object.FindObjectsOfType<EnemyAI>().Any(e => e.transform.position == new Vector3(8f, 0f, 4f)));
+
+        Wait(10.1f - (Time.time - start));
+        GameObject spawned = Spawned;
+        Assert.Contains(spawned.transform.position, new[] { new Vector3(-6f, 1f, 6f), new Vector3(6f, 1f, 6f) });
+        float z = spawned.transform.eulerAngles.z;
+        Host.Frame();
+        Assert.Equal(0.5f, spawned.transform.eulerAngles.z - z, 3);
+        Wait(6.8f);
+        Assert.NotNull(Spawned);
+        Wait(0.3f);
+        Assert.Null(Spawned);
+        Wait(2.6f);
+        Assert.Null(Spawned);
+        Wait(9.4f);
+        Assert.NotNull(Spawned);
+
+        Host.Hold(KeyCode.E);
+        Wait(1f);
+        Host.Release(KeyCode.E);
+        Assert.Equal(270f, arm.eulerAngles.y, 0);
+        Host.Hold(KeyCode.W);
+        Wait(3.2f);
+        Host.Release(KeyCode.W);
+        Assert.True(Vector3.Distance(player.position, new Vector3(-8f, 0f, 0f)) < 0.1f);
+        Space(() => Host.Log.Count(l => l.Contains("Loaded scene EnemyAITest 1")) == 2);
+        QualitySettings.SetQualityLevel(0);
+        Host.Key(KeyCode.F1);
+        Assert.Equal(3, Host.Log.Count(l => l.Contains("Loaded scene EnemyAITest 1")));
+        Host.Frame();
+        Assert.Equal(3, QualitySettings.GetQualityLevel());
         NoErrors();
     }
 }
