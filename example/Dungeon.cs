@@ -39,6 +39,7 @@ public static partial class Scenes
         Wire(Get<GeneratorV2>(generator), "tileSet1", set, "tileSet2", set, "tileSet3", set, "DoorMarker", DoorMarker(), "GenerationPoint", anchor,
             "randomSize", true, "RandomMinSize", 3, "RandomMaxSize", 5, "SizeX", 3, "SizeY", 3, "enableAfterGeneration", new[] { spawn, pause, loot });
         Ambience(Get<GeneratorV2>(generator));
+        DungeonProps(Get<GeneratorV2>(generator), set);
     }
 
     private static TileSet TileSetAsset(string name)

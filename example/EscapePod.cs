@@ -81,6 +81,7 @@ public static partial class Scenes
         Get<AudioSource>(Obj("MonitorAudio", typeof(AudioSource))).clip = Clip("MonitorHum", 10f);
 
         PauseMenuObject(null, screen);
+        PodProps(screen, canvas);
 
         GameObject info = Obj("SmallScreenCanvas", typeof(RectTransform), typeof(Canvas), typeof(SmallScreenInfo));
         SmallScreenInfo smallInfo = Get<SmallScreenInfo>(info);
