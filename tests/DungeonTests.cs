@@ -83,13 +83,15 @@ public class DungeonTests : GameTest
     }
 
     [Fact]
-    public void TheSameSeedGivesTheSameLevel()
+    public void TheSameSeedGivesTheSameLevelAndEachLevelVerifiesItsOwnRooms()
     {
         StartLevel();
         string first = string.Join(" ", Object.FindObjectsOfType<roomCollider>().Select(r => r.transform.position));
         Restart();
         StartLevel();
         Assert.Equal(first, string.Join(" ", Object.FindObjectsOfType<roomCollider>().Select(r => r.transform.position)));
+        StartLevel();
+        Assert.Equal(RoomV2.VerifiedRooms.Count, Rooms);
     }
 
     [Fact]
