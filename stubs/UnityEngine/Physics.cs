@@ -786,7 +786,8 @@ namespace UnityEngine
                     return false;
                 }
             }
-            if (axis < 0 || tmin < 0f || tmin > maxDistance)
+            // An origin on the surface counts as inside: Unity's rays skip colliders holding it.
+            if (axis < 0 || tmin < 1e-5f || tmin > maxDistance)
             {
                 return false;
             }
