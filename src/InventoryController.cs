@@ -632,6 +632,10 @@ public class InventoryController : MonoBehaviour
     
     private void equipGuns(InventoryItem gun, bool fromInventory)
     {
+        if (changeWeapon.swapInProgress || playerShooting.reloading)
+        {
+            return;
+        }
         if (equippedGun != null)
         {
             // Only one item carries the equipped flag at a time.
