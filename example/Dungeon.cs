@@ -245,7 +245,7 @@ public static partial class Scenes
         Wire(Get<EnemySounds>(sounds), "headshot", Clip("Headshot", 0.5f), "deathSounds", Clips("EnemyDeath", 2, 1f),
             "idleSounds", Clips("EnemyIdle", 2, 1f), "alertedSounds", Clips("EnemyAlert", 2, 1f));
         GameObject puppet = Obj(enemy, "PuppetMaster", typeof(PuppetMaster));
-        Limb(puppet, "Pelvis", new Vector3(0f, 1f, 0f), new Vector3(0.5f, 0.8f, 0.3f), false);
+        Limb(puppet, "Pelvis", new Vector3(0f, 1f, 0f), new Vector3(0.5f, 1f, 0.3f), false);
         Limb(puppet, "Head", new Vector3(0f, 1.7f, 0f), new Vector3(0.3f, 0.3f, 0.3f), true);
         return enemy;
     }
