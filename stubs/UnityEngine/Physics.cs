@@ -828,7 +828,7 @@ namespace UnityEngine
                 float dist = d.magnitude;
                 depth = a.radius + b.radius - dist;
                 normal = dist > 1e-6f ? d / dist : Vector3.up;
-                return depth >= 0f;
+                return depth >= -1e-5f;
             }
             if (a.sphere || b.sphere)
             {
@@ -864,7 +864,7 @@ namespace UnityEngine
                 }
                 Vector3 world = box.rotation * n;
                 normal = a.sphere ? world : -world;
-                return depth >= 0f;
+                return depth >= -1e-5f;
             }
             Span<Vector3> axes = stackalloc Vector3[15];
             axes[0] = a.rotation * Vector3.right;
