@@ -101,6 +101,8 @@ public static partial class Scenes
         GameObject prompt = Ui(canvas, "LootPrompt", 960f, 700f, 200f, 60f, typeof(Image), typeof(AudioSource), typeof(LootPrompt));
         Get<Image>(prompt).enabled = false;
         Ui(prompt, "Text", 960f, 700f, 200f, 60f, typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>().text = "Hold E";
-        Wire(Get<LootPrompt>(prompt), "fill", Ui(prompt, "Fill", 960f, 700f, 200f, 60f, typeof(Image)).GetComponent<Image>());
+        Image fill = Ui(prompt, "Fill", 960f, 700f, 200f, 60f, typeof(Image)).GetComponent<Image>();
+        fill.enabled = false;
+        Wire(Get<LootPrompt>(prompt), "fill", fill);
     }
 }
