@@ -45,9 +45,13 @@ public class GravityGun : MonoBehaviour
             DrawBeam(beamStart, beamEnd);
             Drag();
             
-            // Power drains only while something is held. When it reaches exactly zero, Update
-            // releases the object.
+            // Power drains only while something is held. When it reaches exactly zero the object is
+            // released at once, since PlayerHealth's Update may refill it before this Update looks.
             playerHealth.RemoveGravityGunPower(Time.deltaTime * playerHealth.gravityGunPowerDecreaseSpeed);
+            if (playerHealth.GetGravityGunPower() == 0f)
+            {
+                ReleaseObject();
+            }
         }
         else
         {
