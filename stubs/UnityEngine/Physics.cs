@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine's physics, in plain geometry: colliders as oriented boxes or spheres
 // from their transforms, Raycast/Linecast/OverlapSphere with layer masks, and a physics step that
-// moves free rigidbodies under gravity, stops them on solid colliders and sends the trigger and
-// collision messages. No dynamics solver.
+// moves free rigidbodies under gravity, stops them on solid colliders (their slide slowed by the
+// default material's friction) and sends the trigger and collision messages. No dynamics solver.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -437,6 +437,7 @@ namespace UnityEngine
         public const int AllLayers = -1;
         public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
         public static bool queriesHitTriggers { get; set; } = true;
+        private const float Friction = 0.6f;
 
         private static readonly HashSet<(int, int)> ignoredLayers = new HashSet<(int, int)>();
         private static readonly Dictionary<(Collider, Collider), bool> contacts = new Dictionary<(Collider, Collider), bool>();
@@ -620,6 +621,8 @@ namespace UnityEngine
                         if (into < 0f)
                         {
                             rb.velocity -= normal * into;
+                            float slide = rb.velocity.magnitude;
+                            rb.velocity *= slide > 0f ? Mathf.Max(0f, 1f + Friction * into / slide) : 0f;
                         }
                     }
                 }
