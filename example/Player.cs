@@ -65,7 +65,7 @@ public static partial class Scenes
         Wire(Get<PlayerShooting>(model), "currentWeapon", catalog.PistolGun, "pistolReloadSound", Clip("Reload", 1f), "noAmmoSound", Clip("Empty", 0.2f),
             "bulletHole", BulletHole(), "impactProfiles", profiles, "bloodSplatter", new[] { splatter }, "pointLight", Get<Light>(light), "aimTarget", aim.transform);
 
-        GameObject puppet = Obj(root, "PuppetMaster", typeof(PuppetMaster));
+        GameObject puppet = Obj(character, "PuppetMaster", typeof(PuppetMaster));
         GameObject pelvis = Obj(puppet, "Pelvis", typeof(Rigidbody), typeof(ImpactMaterial));
         pelvis.tag = "PlayerPuppet";
         pelvis.transform.localPosition = new Vector3(0f, 1f, 0f);
