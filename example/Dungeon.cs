@@ -60,6 +60,7 @@ public static partial class Scenes
         set.StartingRoom = CustomRoom("StartingRoom", true, false);
         set.EndRoom = CustomRoom("EndRoom", false, false);
         GameObject exit = Obj(set.EndRoom, "Exit", typeof(loadSceneOnTouch));
+        exit.layer = 2;
         exit.transform.localPosition = new Vector3(0f, 0f, 3f * Tile);
         Box(exit, new Vector3(2f, 2f, 1f), new Vector3(0f, 1f, 0f), true);
         set.SideRoom = CustomRoom("SideRoom", false, false);
@@ -113,6 +114,7 @@ public static partial class Scenes
     {
         GameObject marker = Prefab("DoorMarker");
         marker.tag = "door";
+        marker.layer = 2;
         Box(marker, new Vector3(1.5f, 2f, 1f), new Vector3(0f, 1f, -Tile / 2f), true);
         return marker;
     }
@@ -202,6 +204,7 @@ public static partial class Scenes
     {
         GameObject marker = Obj(room, "DoorMarker");
         marker.tag = "door";
+        marker.layer = 2;
         Box(marker, new Vector3(1.5f, 2f, 1f), new Vector3(0f, 1f, -Tile / 2f), true);
         marker.transform.localPosition = pos;
         marker.transform.localRotation = Quaternion.Euler(0f, yaw, 0f);

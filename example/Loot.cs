@@ -75,6 +75,7 @@ public static partial class Scenes
         Box(crate, Vector3.one, new Vector3(0f, 0.5f, 0f));
         Get<AudioSource>(crate).clip = Clip("CrateOpening", 1.2f);
         GameObject trigger = Obj(crate, "Trigger");
+        trigger.layer = 2;
         Box(trigger, new Vector3(3f, 2f, 3f), new Vector3(0f, 1f, 0f), true);
         GameObject spawner = Obj(crate, "Spawner");
         spawner.transform.localPosition = new Vector3(0f, 1.2f, 0f);
