@@ -37,7 +37,6 @@ namespace UnityEngine.InputSystem
 
         public bool IsPressed() => enabled && bindings.Any(b => Input.GetKey(Control(b)));
         public bool WasPressedThisFrame() => enabled && bindings.Any(b => Input.GetKeyDown(Control(b)));
-        public bool WasReleasedThisFrame() => enabled && bindings.Any(b => Input.GetKeyUp(Control(b)));
 
         public TValue ReadValue<TValue>() where TValue : struct
         {

@@ -23,9 +23,7 @@ namespace UnityEngine
         public static float deltaTime => inFixed ? fixedDeltaTime : frameDelta * timeScale;
         public static float smoothDeltaTime => deltaTime;
         public static float unscaledDeltaTime => frameDelta;
-        public static float fixedTime => (float)fixedNow;
         public static float realtimeSinceStartup => (float)realNow;
-        public static int frameCount => Engine.FrameCount;
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float timeScale { get; set; } = 1f;
 
@@ -65,7 +63,6 @@ namespace UnityEngine
     {
         public static string persistentDataPath { get; internal set; } = ".";
         public static int targetFrameRate { get; set; } = -1;
-        public static bool isEditor => false;
         internal static bool QuitCalled;
 
         public static void Quit()

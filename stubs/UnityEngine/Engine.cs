@@ -549,8 +549,6 @@ namespace UnityEngine
             invokes.Add((owner, method, Time.timeAsDouble + time));
         }
 
-        internal static void CancelInvokes(MonoBehaviour owner) => invokes.RemoveAll(i => i.owner == owner);
-
         private static void RunInvokes()
         {
             foreach (var inv in invokes.ToArray())

@@ -25,11 +25,6 @@ namespace UnityEngine.Events
     public class UnityEvent
     {
         [SerializeField] private List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
-        [NonSerialized] private UnityAction calls;
-
-        public void AddListener(UnityAction call) => calls += call;
-        public void RemoveListener(UnityAction call) => calls -= call;
-        public void RemoveAllListeners() => calls = null;
 
         internal void AddPersistentListener(Object target, string methodName, string argument)
         {
@@ -59,7 +54,6 @@ namespace UnityEngine.Events
                 }
                 Engine.Call(call.target, m, arg);
             }
-            calls?.Invoke();
         }
     }
 }

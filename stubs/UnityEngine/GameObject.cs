@@ -208,8 +208,5 @@ namespace UnityEngine
 
         public static GameObject FindGameObjectWithTag(string tag) => Engine.SceneObjects().FirstOrDefault(g => g.m_Tag == tag && g.activeInHierarchy);
 
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-
-        public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.SceneObjects().Where(g => g.m_Tag == tag && g.activeInHierarchy).ToArray();
     }
 }

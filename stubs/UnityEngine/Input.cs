@@ -81,7 +81,6 @@ namespace UnityEngine
         public static bool GetKey(string name) => GetKey(ToKey(name));
         public static bool GetKeyDown(string name) => GetKeyDown(ToKey(name));
         public static bool GetKeyUp(string name) => GetKeyUp(ToKey(name));
-        public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
 

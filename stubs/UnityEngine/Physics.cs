@@ -141,16 +141,6 @@ namespace UnityEngine
         [SerializeField] private Vector3 m_Center;
         [SerializeField] private float m_Radius = 0.5f;
 
-        public Vector3 center
-        {
-            get => m_Center;
-            set
-            {
-                m_Center = value;
-                Engine.Changed();
-            }
-        }
-
         public float radius
         {
             get => m_Radius;
@@ -174,36 +164,6 @@ namespace UnityEngine
         [SerializeField] private float m_Radius = 0.5f;
         [SerializeField] private float m_Height = 2f;
         [SerializeField] private int m_Direction = 1;
-
-        public Vector3 center
-        {
-            get => m_Center;
-            set
-            {
-                m_Center = value;
-                Engine.Changed();
-            }
-        }
-
-        public float radius
-        {
-            get => m_Radius;
-            set
-            {
-                m_Radius = value;
-                Engine.Changed();
-            }
-        }
-
-        public float height
-        {
-            get => m_Height;
-            set
-            {
-                m_Height = value;
-                Engine.Changed();
-            }
-        }
 
         internal override Shape WorldShape()
         {
@@ -236,16 +196,6 @@ namespace UnityEngine
         [SerializeField] private float m_Radius = 0.5f;
         [SerializeField] private float m_Height = 2f;
 
-        public Vector3 center
-        {
-            get => m_Center;
-            set
-            {
-                m_Center = value;
-                Engine.Changed();
-            }
-        }
-
         public float radius
         {
             get => m_Radius;
@@ -255,18 +205,6 @@ namespace UnityEngine
                 Engine.Changed();
             }
         }
-
-        public float height
-        {
-            get => m_Height;
-            set
-            {
-                m_Height = value;
-                Engine.Changed();
-            }
-        }
-
-        public Vector3 velocity { get; private set; }
 
         public bool isGrounded
         {
@@ -280,7 +218,6 @@ namespace UnityEngine
         public void Move(Vector3 motion)
         {
             transform.position += motion;
-            velocity = Time.deltaTime > 0f ? motion / Time.deltaTime : Vector3.zero;
         }
 
         internal override Shape WorldShape()
@@ -428,7 +365,6 @@ namespace UnityEngine
         public GameObject gameObject => collider.gameObject;
         public Transform transform => collider.transform;
         public Rigidbody rigidbody => collider.attachedRigidbody;
-        public ContactPoint GetContact(int index) => contacts[index];
     }
 
     public static class Physics
@@ -439,7 +375,6 @@ namespace UnityEngine
         public static bool queriesHitTriggers { get; set; } = true;
         private const float Friction = 0.6f;
 
-        private static readonly HashSet<(int, int)> ignoredLayers = new HashSet<(int, int)>();
         private static readonly Dictionary<(Collider, Collider), bool> contacts = new Dictionary<(Collider, Collider), bool>();
         private static List<Entry> cache;
         private static int cacheVersion;
@@ -465,25 +400,15 @@ namespace UnityEngine
 
         internal static void Reset()
         {
-            ignoredLayers.Clear();
             contacts.Clear();
             cache = null;
             gravity = new Vector3(0f, -9.81f, 0f);
         }
 
-        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
-        {
-            if (ignore)
-            {
-                ignoredLayers.Add((Math.Min(layer1, layer2), Math.Max(layer1, layer2)));
-            }
-            else
-            {
-                ignoredLayers.Remove((Math.Min(layer1, layer2), Math.Max(layer1, layer2)));
-            }
-        }
-
-        public static bool GetIgnoreLayerCollision(int layer1, int layer2) => ignoredLayers.Count > 0 && ignoredLayers.Contains((Math.Min(layer1, layer2), Math.Max(layer1, layer2)));
+        /// <summary>
+        /// The game never changes Unity's layer collision matrix, in which every pair collides.
+        /// </summary>
+        public static bool GetIgnoreLayerCollision(int layer1, int layer2) => false;
 
         /// <summary>
         /// The enabled colliders with their world shapes; a shape is worked out again only when a
@@ -610,7 +535,7 @@ namespace UnityEngine
                     Vector3 min = s.Min;
                     Vector3 max = s.Max;
                     if (max.x < e.min.x || min.x > e.max.x || max.y < e.min.y || min.y > e.max.y || max.z < e.min.z || min.z > e.max.z
-                        || e.rb == rb || GetIgnoreLayerCollision(mine.gameObject.layer, e.c.gameObject.layer))
+                        || e.rb == rb)
                     {
                         continue;
                     }
@@ -645,8 +570,7 @@ namespace UnityEngine
                         continue;
                     }
                     bool trigger = ea.c.isTrigger || eb.c.isTrigger;
-                    if ((ea.rb != null && ea.rb == eb.rb) || (!trigger && ea.rb == null && eb.rb == null)
-                        || GetIgnoreLayerCollision(ea.c.gameObject.layer, eb.c.gameObject.layer))
+                    if ((ea.rb != null && ea.rb == eb.rb) || (!trigger && ea.rb == null && eb.rb == null))
                     {
                         continue;
                     }

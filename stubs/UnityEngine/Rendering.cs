@@ -94,23 +94,12 @@ namespace UnityEngine
             }
         }
 
-        public Material sharedMaterial
-        {
-            get => material;
-            set => material = value;
-        }
-
         public Material[] materials
         {
             get => (Material[])m_Materials.Clone();
             set => m_Materials = (Material[])value.Clone();
         }
 
-        public Material[] sharedMaterials
-        {
-            get => materials;
-            set => materials = value;
-        }
     }
 
     public class MeshRenderer : Renderer
@@ -226,12 +215,6 @@ namespace UnityEngine
             }
         }
 
-        public float fieldOfView
-        {
-            get => m_FieldOfView;
-            set => m_FieldOfView = value;
-        }
-
         public RenderTexture targetTexture
         {
             get => m_TargetTexture;
@@ -292,7 +275,6 @@ namespace UnityEngine
         internal readonly List<string> Triggers = new List<string>();
 
         public void SetTrigger(string name) => Triggers.Add(name);
-        public void ResetTrigger(string name) => Triggers.Remove(name);
         public void SetBool(string name, bool value) => bools[name] = value;
         public bool GetBool(string name) => bools.TryGetValue(name, out bool v) && v;
         public void SetFloat(string name, float value) => floats[name] = value;

@@ -22,7 +22,6 @@ namespace UnityEngine.SceneManagement
 
         public string name => Engine.Scenes.TryGetValue(handle, out var s) ? s.name : null;
         public int buildIndex => Engine.Scenes.TryGetValue(handle, out var s) ? s.buildIndex : -1;
-        public bool IsValid() => handle > 0;
     }
 
     public static class SceneManager

@@ -215,10 +215,6 @@ namespace UnityEngine
 
         public void Rotate(float x, float y, float z, Space relativeTo = Space.Self) => Rotate(new Vector3(x, y, z), relativeTo);
 
-        public void Translate(Vector3 translation) => position += TransformDirection(translation);
-
-        public void LookAt(Vector3 worldPosition) => forward = worldPosition - position;
-
         internal void CopyPose(Transform from)
         {
             m_LocalPosition = from.m_LocalPosition;

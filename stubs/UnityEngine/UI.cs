@@ -86,12 +86,6 @@ namespace UnityEngine.UI
         [SerializeField] private float m_MaxValue = 1f;
         [SerializeField] private float m_Value;
 
-        public float minValue
-        {
-            get => m_MinValue;
-            set => m_MinValue = value;
-        }
-
         public float maxValue
         {
             get => m_MaxValue;
