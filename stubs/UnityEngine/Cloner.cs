@@ -128,7 +128,7 @@ namespace UnityEngine
             {
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (!f.IsInitOnly && !f.IsLiteral && !f.IsNotSerialized
+                    if (!f.IsInitOnly && !f.IsLiteral && !f.IsDefined(typeof(NonSerializedAttribute), false)
                         && (f.IsPublic || f.IsDefined(typeof(SerializeField), false))
                         && Serializable(f.FieldType))
                     {
