@@ -804,7 +804,8 @@ public class GeneratorV2 : MonoBehaviour
         yield return null;
 
         // The walk starts from the last placed room; the level passes only when every room in
-        // allRooms is reached. The static list still holds the previous level's rooms, so it starts empty.
+        // allRooms is reached. The static list still holds the previous level's rooms, so it is
+        // emptied first.
         RoomV2.VerifiedRooms = new List<RoomV2>();
         RoomV2.VerifiedRooms.Add(CurrentRoom);
 
