@@ -50,8 +50,6 @@ public sealed class Catalog
     /// </summary>
     public ItemData[] All => new[] { LightAmmo, MediumAmmo, HeavyAmmo, Pistol, Rifle, Shotgun, Frag, Sticky, Knockback, Stun, SmallHealth, BigHealth };
 
-    public ItemData[] Guns => new[] { Pistol, Rifle, Shotgun };
-
     private static Gun MakeGun(string name, Gun.Weapon weapon, SlotInventory.AmmoType ammo, int magazine, float fireRate, bool automatic, float head, float body)
     {
         Gun gun = Asset<Gun>(name);

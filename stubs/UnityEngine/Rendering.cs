@@ -329,8 +329,6 @@ namespace UnityEngine.VFX
     public class VisualEffect : Behaviour
     {
         [SerializeField] private float m_PlayRate = 1f;
-        internal int Plays;
-        internal bool Playing;
 
         public float playRate
         {
@@ -340,11 +338,11 @@ namespace UnityEngine.VFX
 
         public void Play()
         {
-            Plays++;
-            Playing = true;
         }
 
-        public void Stop() => Playing = false;
+        public void Stop()
+        {
+        }
     }
 }
 
