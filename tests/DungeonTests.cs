@@ -17,6 +17,7 @@ public class DungeonTests : GameTest
         StartLevel();
 
         Assert.True(Logged("all rooms verified"));
+        Assert.Equal(1, Host.Bakes(Find<UnityEngine.AI.NavMeshSurface>()));
         Assert.Single(Named("StartingRoom(Clone)"));
         Assert.Single(Named("EndRoom(Clone)"));
         Assert.InRange(Rooms, 9, 10);
