@@ -143,7 +143,7 @@ namespace UnityEngine
                 List<MemberInfo> members = new List<MemberInfo>();
                 foreach (FieldInfo f in objectType.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
                 {
-                    if (!f.IsDefined(typeof(NonSerializedAttribute), false) && (f.IsPublic || f.IsDefined(typeof(SerializeField), false)))
+                    if (Cloner.Marked(f))
                     {
                         members.Add(f);
                     }

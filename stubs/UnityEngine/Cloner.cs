@@ -128,9 +128,7 @@ namespace UnityEngine
             {
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (!f.IsInitOnly && !f.IsLiteral && !f.IsDefined(typeof(NonSerializedAttribute), false)
-                        && (f.IsPublic || f.IsDefined(typeof(SerializeField), false))
-                        && Serializable(f.FieldType))
+                    if (!f.IsInitOnly && !f.IsLiteral && Marked(f) && Serializable(f.FieldType))
                     {
                         list.Add(f);
                     }
@@ -140,6 +138,11 @@ namespace UnityEngine
             fieldCache[type] = fields;
             return fields;
         }
+
+        /// <summary>
+        /// Public or [SerializeField], and not [NonSerialized]: the fields Unity's serializer writes.
+        /// </summary>
+        internal static bool Marked(FieldInfo f) => !f.IsDefined(typeof(NonSerializedAttribute), false) && (f.IsPublic || f.IsDefined(typeof(SerializeField), false));
 
         private static bool Serializable(Type t)
         {
