@@ -67,6 +67,9 @@ public class GeneratorV2 : MonoBehaviour
         // Kept so ClearRooms can return to the scene's original anchor after GenerationPoint has
         // been moved to a room.
         StartGenerationPoint = GenerationPoint;
+        // VerifiedRooms is static and still holds the previous level's rooms, so each level starts
+        // it empty.
+        RoomV2.VerifiedRooms = new List<RoomV2>();
 
         StartCoroutine(RoomChainPrototype1());
     }
@@ -804,9 +807,7 @@ public class GeneratorV2 : MonoBehaviour
         yield return null;
 
         // The walk starts from the last placed room; the level passes only when every room in
-        // allRooms is reached. The static list still holds the previous level's rooms, so it is
-        // emptied first.
-        RoomV2.VerifiedRooms = new List<RoomV2>();
+        // allRooms is reached.
         RoomV2.VerifiedRooms.Add(CurrentRoom);
 
         recursiveVerification(CurrentRoom);

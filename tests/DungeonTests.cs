@@ -93,6 +93,10 @@ public class DungeonTests : GameTest
         Assert.Equal(first, string.Join(" ", Object.FindObjectsOfType<roomCollider>().Select(r => r.transform.position)));
         StartLevel();
         Assert.Equal(RoomV2.VerifiedRooms.Count, Rooms);
+        int loads = Host.Log.Count(l => l.Contains("Loaded scene"));
+        Host.Key(KeyCode.H);
+        Wait(8f);
+        Assert.Equal(loads, Host.Log.Count(l => l.Contains("Loaded scene")));
     }
 
     [Fact]
