@@ -211,10 +211,12 @@ public class StartAndEndCanvas : MonoBehaviour
     }
     private void canvasCloser()
     {
-        // Puts the mixer pitch back to 1 so a held space key does not leave it at 1/3.
-        // Deactivating also stops this Update and its countdown.
+        // Puts the mixer pitch, the source's pitch and the time scale back to 1 so a held space key
+        // does not leave the speed-up behind. Deactivating also stops this Update and its countdown.
         AudioMixerGroup bruh = Resources.Load<AudioMixerGroup>("AudioMixer");
         bruh.audioMixer.SetFloat("PitchBend2", 1);
+        ambientSource.pitch = 1;
+        Time.timeScale = 1;
         this.gameObject.SetActive(false);
     }
 }

@@ -55,8 +55,11 @@ public class EscapePodTests : GameTest
         Assert.Equal(new Vector3(0.32f, 2.23f, -7.5f), camera.position);
 
         Load("EscapePod_Puppet");
+        Host.Hold(KeyCode.Space);
         Wait(2.5f);
+        Assert.False(Host.Find("StartCanvas").activeSelf);
         Assert.Equal(1f, Time.timeScale);
+        Assert.Equal(1f, Host.Find("MonitorAudio").GetComponent<AudioSource>().pitch);
         Assert.True(Find<ScreenOn>().screenUp);
         NoErrors();
     }
