@@ -108,13 +108,13 @@ public static class Program
                 Report(Host.SetUi(words[1], string.Join(" ", words.Skip(2))), "no shown slider or dropdown " + words[1]);
                 break;
             case "press":
-                Report(Host.Press(Object(rest)), "no button at " + rest);
+                Report(Host.Press(Clickable(rest)), "no button at " + rest);
                 break;
             case "enter":
-                Host.Enter(Object(rest));
+                Host.Enter(Clickable(rest));
                 break;
             case "exit":
-                Host.Exit(Object(rest));
+                Host.Exit(Clickable(rest));
                 break;
             case "send":
                 Host.Send(Object(words[1]), words[2]);
@@ -141,6 +141,10 @@ public static class Program
     }
 
     private static GameObject Object(string path) => Host.Find(path) ?? throw new ArgumentException("no object at " + path);
+
+    // Among the objects at that path, the first whose button is interactable, as a player clicks
+    // the one shown.
+    private static GameObject Clickable(string path) => Host.FindAll(path).FirstOrDefault(g => g.GetComponent<UnityEngine.UI.Button>()?.interactable == true) ?? Object(path);
 
     private static void Report(bool done, string failure)
     {
