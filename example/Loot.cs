@@ -104,6 +104,7 @@ public static partial class Scenes
         Ui(prompt, "Text", 960f, 700f, 200f, 60f, typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>().text = "Hold E";
         Image fill = Ui(prompt, "Fill", 960f, 700f, 200f, 60f, typeof(Image)).GetComponent<Image>();
         fill.enabled = false;
+        fill.fillAmount = 0f;
         Wire(Get<LootPrompt>(prompt), "fill", fill);
     }
 }

@@ -25,6 +25,7 @@ public class LootTests : GameTest
         Wait(0.2f);
         Assert.True(prompt.isPrompted);
         Assert.Same(crate, prompt.promptedItem);
+        Assert.Equal(0f, fill.fillAmount);
 
         Host.Hold(KeyCode.E);
         Wait(0.5f);
