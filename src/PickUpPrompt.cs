@@ -12,7 +12,6 @@ public class PickUpPrompt : MonoBehaviour
 
     public AudioSource aud;
 
-    public Vector2 additionalOffset;
 
     private Image img;
 
@@ -44,7 +43,7 @@ public class PickUpPrompt : MonoBehaviour
         text.text = itemData.itemName;
         Vector2 vector = Camera.main.WorldToViewportPoint(pos.position);
         Vector2 vector2 = new Vector2(vector.x * canvasRectTransform.sizeDelta.x, vector.y * canvasRectTransform.sizeDelta.y);
-        rect.anchoredPosition = vector2 - new Vector2(480f, 270f) - additionalOffset;
+        rect.anchoredPosition = vector2 - new Vector2(480f, 270f);
     }
 
     public void HidePrompt()

@@ -136,12 +136,6 @@ namespace UnityEngine
 
         public Component GetComponent(Type type) => components.FirstOrDefault(c => type.IsInstanceOfType(c) && !c.destroyed);
 
-        public bool TryGetComponent<T>(out T component)
-        {
-            component = GetComponent<T>();
-            return component != null;
-        }
-
         public T[] GetComponents<T>() => components.Where(c => !c.destroyed).OfType<T>().ToArray();
 
         public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
@@ -182,8 +176,6 @@ namespace UnityEngine
             }
             return default;
         }
-
-        public void SendMessage(string methodName) => Engine.Send(this, methodName, null, false);
 
         public static GameObject Find(string name)
         {

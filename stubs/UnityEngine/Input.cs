@@ -27,7 +27,6 @@ namespace UnityEngine
         private static readonly HashSet<KeyCode> down = new HashSet<KeyCode>();
         private static readonly HashSet<KeyCode> up = new HashSet<KeyCode>();
         private static readonly List<(KeyCode key, bool press)> queued = new List<(KeyCode, bool)>();
-        private static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
 
         public static Vector3 mousePosition { get; internal set; }
 
@@ -37,13 +36,10 @@ namespace UnityEngine
             down.Clear();
             up.Clear();
             queued.Clear();
-            axes.Clear();
             mousePosition = Vector3.zero;
         }
 
         internal static void Queue(KeyCode key, bool press) => queued.Add((key, press));
-
-        internal static void SetAxis(string name, float value) => axes[name] = value;
 
         internal static void BeginFrame()
         {
@@ -80,7 +76,6 @@ namespace UnityEngine
         public static bool GetKeyUp(KeyCode key) => up.Contains(key);
         public static bool GetKey(string name) => GetKey(ToKey(name));
         public static bool GetKeyDown(string name) => GetKeyDown(ToKey(name));
-        public static bool GetKeyUp(string name) => GetKeyUp(ToKey(name));
         public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
 
@@ -107,7 +102,7 @@ namespace UnityEngine
 
         public static float GetAxisRaw(string axisName)
         {
-            axes.TryGetValue(axisName, out float value);
+            float value = 0f;
             switch (axisName)
             {
                 case "Horizontal":

@@ -65,7 +65,6 @@ namespace UnityEngine
 
         public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
         public static T FindAnyObjectByType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
-        public static T FindFirstObjectByType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
         public static Object FindObjectOfType(Type type) => Engine.FindAll(type).FirstOrDefault();
         public static T[] FindObjectsOfType<T>() where T : Object => Engine.FindAll(typeof(T)).Cast<T>().ToArray();
     }
@@ -117,8 +116,6 @@ namespace UnityEngine
         public T GetComponentInChildren<T>(bool includeInactive = false) => owner.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => owner.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>(bool includeInactive = false) => owner.GetComponentInParent<T>(includeInactive);
-        public bool TryGetComponent<T>(out T component) => owner.TryGetComponent(out component);
-        public void SendMessage(string methodName) => Engine.Send(owner, methodName, null, false);
 
         internal virtual void OnStubEnable()
         {

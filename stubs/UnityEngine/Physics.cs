@@ -372,7 +372,6 @@ namespace UnityEngine
         public const int DefaultRaycastLayers = ~(1 << 2);
         public const int AllLayers = -1;
         public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
-        public static bool queriesHitTriggers { get; set; } = true;
         private const float Friction = 0.6f;
 
         private static readonly Dictionary<(Collider, Collider), bool> contacts = new Dictionary<(Collider, Collider), bool>();
@@ -470,7 +469,7 @@ namespace UnityEngine
             foreach (Entry e in Colliders())
             {
                 Collider c = e.c;
-                if ((layerMask & (1 << c.gameObject.layer)) == 0 || (c.isTrigger && !queriesHitTriggers))
+                if ((layerMask & (1 << c.gameObject.layer)) == 0)
                 {
                     continue;
                 }
@@ -490,7 +489,7 @@ namespace UnityEngine
         public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = AllLayers)
         {
             Shape probe = new Shape { sphere = true, center = position, radius = radius, rotation = Quaternion.identity };
-            return Colliders().Where(e => (layerMask & (1 << e.c.gameObject.layer)) != 0 && (!e.c.isTrigger || queriesHitTriggers) && Geometry.Overlap(probe, e.s, out _, out _)).Select(e => e.c).ToArray();
+            return Colliders().Where(e => (layerMask & (1 << e.c.gameObject.layer)) != 0 && Geometry.Overlap(probe, e.s, out _, out _)).Select(e => e.c).ToArray();
         }
 
         internal static void Step()

@@ -86,7 +86,6 @@ namespace UnityEngine.UIElements
 
     public class ChangeEvent<T>
     {
-        public T previousValue { get; internal set; }
         public T newValue { get; internal set; }
     }
 
@@ -114,9 +113,8 @@ namespace UnityEngine.UIElements
                 {
                     return;
                 }
-                T previous = m_Value;
                 m_Value = adjusted;
-                callbacks?.Invoke(new ChangeEvent<T> { previousValue = previous, newValue = adjusted });
+                callbacks?.Invoke(new ChangeEvent<T> { newValue = adjusted });
             }
         }
 
