@@ -12,7 +12,6 @@ public class PickUpPrompt : MonoBehaviour
 
     public AudioSource aud;
 
-
     private Image img;
 
     private RectTransform rect;
