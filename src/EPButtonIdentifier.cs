@@ -43,7 +43,7 @@ public class EPButtonIdentifier : MonoBehaviour
     void Start()
     {
         Image buttonImage = GetComponent<Image>();
-        if (buttonImage.enabled != true)
+        if (buttonImage.enabled == true)
         {
             buttonImage.enabled = false;
         }
@@ -116,8 +116,8 @@ public class EPButtonIdentifier : MonoBehaviour
             // stays hidden.
             if (line0 != Vector3.zero)
             {
-                line.material.mainTextureScale = new Vector2(1 / line.startWidth, 1);
                 line.material = lineMat[0];
+                line.material.mainTextureScale = new Vector2(1 / line.startWidth, 1);
                 line.SetPosition(0, line0);
                 line.SetPosition(1, line1);
                 line.enabled = true;

@@ -34,7 +34,7 @@ public class EPMapManager : MonoBehaviour
     // Buttonin identifierit
     Vector3 newButtonPos;
     bool goodPos;
-    public int buttonID { get; private set; }
+    public int buttonID { get; set; }
     /// <summary>
     /// Static so the current row survives scene loads; reset to 0 in Start once it passes 7.
     /// </summary>

@@ -65,12 +65,14 @@ public class EPSaveManager : MonoBehaviour
                 writer.Write(buttonObject.transform.localPosition.x);
                 writer.Write(buttonObject.transform.localPosition.y);
                 writer.Write(buttonObject.transform.localPosition.z);
-                // Buttonin IDt, 5 variablea
+                // Buttonin IDt, 7 variablea
                 writer.Write(button.GetID());
                 writer.Write(button.GetLineID());
                 writer.Write(button.GetSize());
                 writer.Write(button.GetBiome());
                 writer.Write(button.GetLoot());
+                writer.Write(button.GetFilth());
+                writer.Write(button.GetDensity());
 
                 // Buttonin Interactable:iksi ja pois:iksi muuttuva variable
                 writer.Write(button.GetInteractable());
@@ -122,12 +124,15 @@ public class EPSaveManager : MonoBehaviour
                 pos.z = reader.ReadSingle();
                 newButton.transform.localPosition = pos;
 
-                // Read buttonin IDt, 5 variablea
+                // Read buttonin IDt, 7 variablea
                 button.SetID(reader.ReadInt32());
+                mapMan.buttonID = Mathf.Max(mapMan.buttonID, button.GetID());
                 button.SetLineID(reader.ReadInt32());
                 button.SetSize(reader.ReadInt32());
                 button.SetBiome(reader.ReadInt32());
                 button.SetLoot(reader.ReadInt32());
+                button.SetFilth(reader.ReadInt32());
+                button.SetDensity(reader.ReadInt32());
 
                 // Buttonin Interactable:iksi ja pois:iksi muuttuva variable
                 button.SetInteractable(reader.ReadBoolean());

@@ -81,7 +81,6 @@ public class StartAndEndCanvas : MonoBehaviour
                     ambientSource = monitorAudioGameObject.GetComponent<AudioSource>();
                     objAnim.GetComponent<Animator>().SetTrigger("LetsDoThis");
                     screenAnim.GetComponent<Animator>().SetTrigger("StartScreenAnim");
-                    screen.StartCoroutine(screen.Waiter(screen.waitTime));
 
 
                     ambientSource.Play();
@@ -108,14 +107,14 @@ public class StartAndEndCanvas : MonoBehaviour
 
     private void Update()
     {
-        // The ungrouped return and escape checks fire in every scene and set TimerStart, but only
-        // the escape pod scenes act on it below.
-        if ((sceneName == "EscapePod" && Input.GetKeyDown("space")) ||
+        // Until the intro has started, the ungrouped return and escape checks fire in every scene
+        // and set TimerStart, but only the escape pod scenes act on it below.
+        if (!TimerStart && ((sceneName == "EscapePod" && Input.GetKeyDown("space")) ||
             Input.GetKeyDown("return") ||
             Input.GetKeyDown("escape") ||
             (sceneName == "EscapePod_Puppet" && Input.GetKeyDown("space")) ||
             Input.GetKeyDown("return") ||
-            Input.GetKeyDown("escape"))
+            Input.GetKeyDown("escape")))
         {
             TimerStart = true;
             ScreenOn screen = FindObjectOfType<ScreenOn>();

@@ -28,6 +28,7 @@ public class EscapePodTests : GameTest
         Assert.Contains("StartScreenAnim", Host.Triggers(Host.Find("ScreenFrame").GetComponent<Animator>()));
         Host.Hold(KeyCode.Space);
         Host.Frames(2);
+        Assert.Single(Host.Triggers(Host.Find("StartCanvas/IntroPanel").GetComponent<Animator>()), "LetsDoThis");
         Assert.Equal(3f, Time.timeScale);
         Assert.Equal(1f / 3f, Host.Parameter(Mixer, "PitchBend2"), 4);
         Host.Release(KeyCode.Space);
@@ -112,7 +113,7 @@ public class EscapePodTests : GameTest
         Load("EscapePod_Puppet");
         Wait(0.1f);
         Host.Press(Row(0)[0].gameObject);
-        string Describe(EPButtonIdentifier b) => string.Join(" ", b.transform.localPosition, b.GetID(), b.GetLineID(), b.GetSize(), b.GetBiome(), b.GetLoot(), b.GetInteractable(), b.GetLineRendPos(0), b.GetLineRendPos(1));
+        string Describe(EPButtonIdentifier b) => string.Join(" ", b.transform.localPosition, b.GetID(), b.GetLineID(), b.GetSize(), b.GetBiome(), b.GetLoot(), b.GetFilth(), b.GetDensity(), b.GetInteractable(), b.GetLineRendPos(0), b.GetLineRendPos(1));
         string[] saved = Row(1).Select(Describe).ToArray();
         Host.Frame();
 
