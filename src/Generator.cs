@@ -57,7 +57,7 @@ public class Generator : MonoBehaviour
         yield return null;
         stepsLeft = RoomCount;
         // The walk may hit existing rooms at most 10 times. After that it stops, even with steps
-        // left, and no end room is placed.
+        // left, and the last room placed becomes the end room.
         failures = 10;
         RoomPositions = new List<Vector2Int>();
         rooms = new List<Room>();
@@ -72,6 +72,10 @@ public class Generator : MonoBehaviour
         while (stepsLeft > 0 && failures > 0)
         {
             step();
+        }
+        if (stepsLeft > 0)
+        {
+            rooms[rooms.Count - 1].SetRoomType(Room.RoomType.end);
         }
         generateSideRooms();
 
@@ -147,13 +151,13 @@ public class Generator : MonoBehaviour
             // empty or inverted.
             int randomRoom = Random.Range(1, RoomPositions.Count - 2);
 
-            // Open sides are found by physics overlaps against door markers, so the result depends
-            // on colliders already in the scene, not on RoomPositions.
+            // Open sides are those with no door marker and no room on the cell beyond.
             if (getOpenSides(RoomPositions[randomRoom]).Count != 0)
             {
                 int sideToGenerate = Random.Range(0, getOpenSides(RoomPositions[randomRoom]).Count);
-                generateRoom(getOpenSides(RoomPositions[randomRoom])[sideToGenerate], Room.RoomType.side);
-                generateDoor(RoomPositions[randomRoom], getOpenSides(RoomPositions[randomRoom])[sideToGenerate]);
+                Vector2Int sidePosition = getOpenSides(RoomPositions[randomRoom])[sideToGenerate];
+                generateRoom(sidePosition, Room.RoomType.side);
+                generateDoor(RoomPositions[randomRoom], sidePosition);
 
             }
         }
@@ -191,6 +195,7 @@ public class Generator : MonoBehaviour
         {
             OpenSide.Add(Position + Vector2Int.down);
         }
+        OpenSide.RemoveAll(RoomPositions.Contains);
         return OpenSide;
     }
 

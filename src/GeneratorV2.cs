@@ -367,13 +367,15 @@ public class GeneratorV2 : MonoBehaviour
     /// </summary>
     IEnumerator GenerateRoom(int generationMode)
     {
-        // When randomSize is off, modes 0 and 1 create no room in this branch and reuse
-        // CurrentRoom from the previous call.
-        if(randomSize && (generationMode == 0 || generationMode == 1))
+        // When randomSize is off, modes 0 and 1 build their room at the set SizeX and SizeY.
+        if(generationMode == 0 || generationMode == 1)
         {
-            // Int Random.Range excludes the maximum, hence +1 to make RandomMaxSize reachable.
-            SizeX = Random.Range(RandomMinSize, RandomMaxSize+1);
-            SizeY = Random.Range(RandomMinSize, RandomMaxSize+1);
+            if(randomSize)
+            {
+                // Int Random.Range excludes the maximum, hence +1 to make RandomMaxSize reachable.
+                SizeX = Random.Range(RandomMinSize, RandomMaxSize+1);
+                SizeY = Random.Range(RandomMinSize, RandomMaxSize+1);
+            }
             CurrentRoom = NewRoom();
             allRooms.Add(CurrentRoom);
         }
@@ -635,8 +637,7 @@ public class GeneratorV2 : MonoBehaviour
        
         int Right = Random.Range(1,SizeY-1);
         g = Instantiate(DoorMarker, GenerationPoint.transform);
-        // Both side doors use TileSize.x for their Z offset, while floors use TileSize.y.
-        g.transform.localPosition = new Vector3(1*tileSet.TileSize.x, 0, Right* tileSet.TileSize.x);
+        g.transform.localPosition = new Vector3(1*tileSet.TileSize.x, 0, Right* tileSet.TileSize.y);
         g.transform.localRotation = Quaternion.Euler(0,90,0);
 
 
@@ -647,7 +648,7 @@ public class GeneratorV2 : MonoBehaviour
 
         int left = Random.Range(1,SizeY-1);
         g = Instantiate(DoorMarker, GenerationPoint.transform);
-        g.transform.localPosition = new Vector3(SizeX*tileSet.TileSize.x, 0, left* tileSet.TileSize.x);
+        g.transform.localPosition = new Vector3(SizeX*tileSet.TileSize.x, 0, left* tileSet.TileSize.y);
         g.transform.localRotation = Quaternion.Euler(0,270,0);
 
         Transform leftDoor = g.transform;

@@ -273,7 +273,7 @@ public class RoomV2 : MonoBehaviour
                     {
                         if (aCollider.GetComponentInParent<RoomV2>().roomCollider.GetComponent<CollisionList>().colliders.Contains(aDoor))
                         {
-                            r.Add(col.GetComponentInParent<RoomV2>());
+                            r.Add(aCollider.GetComponentInParent<RoomV2>());
                         }
                     } catch
                     {

@@ -79,6 +79,17 @@ public class DungeonTests : GameTest
         Assert.InRange(Rooms, 14, 17);
 
         Restart();
+        File.WriteAllText(SavePath("MapData.json"), "{\"mapSize\":0,\"mapBiome\":2}");
+        Load("Build1_Puppet");
+        Host.Set(Find<GeneratorV2>(), "randomSize", false);
+        for (int i = 0; i < 600 && !Find<GeneratorV2>().GenerationDone; i++)
+        {
+            Host.Frame();
+        }
+        Assert.Single(Host.Log, l => l.Contains("Loaded scene Build1_Puppet"));
+        Assert.InRange(Rooms, 9, 10);
+
+        Restart();
         StartLevel(5);
         Assert.True(Logged("invalid map size: 5"));
     }
@@ -144,6 +155,7 @@ public class DungeonTests : GameTest
 
         Assert.True(Logged("failed to verify"));
         Assert.Equal(2, Host.Log.Count(l => l.Contains("Loaded scene Build1_Puppet")));
+        Assert.All(Object.FindObjectsOfType<RoomV2>(), r => Assert.DoesNotContain(r, r.connectedRooms()));
     }
 
     [Fact]
@@ -164,5 +176,16 @@ public class DungeonTests : GameTest
         Assert.Equal(4 * positions.Count, Named("Wall(Clone)").Length + Named("DoorWall(Clone)").Length);
         Assert.Equal(2 * Named("DoorMarker(Clone)").Length, Named("DoorWall(Clone)").Length);
         Assert.Equal(positions.Count, positions.Distinct().Count());
+
+        for (int seed = 0; seed < 15; seed++)
+        {
+            Host.Seed(seed);
+            Load("Build1");
+            Host.Set(Find<Generator>(), "RoomCount", 6 + 2 * seed);
+            Host.Frames(2);
+            positions = Host.Get<List<Vector2Int>>(Find<Generator>(), "RoomPositions");
+            Assert.Single(Named("EndBlock(Clone)"));
+            Assert.Equal(positions.Count, positions.Distinct().Count());
+        }
     }
 }
