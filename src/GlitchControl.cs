@@ -20,8 +20,8 @@ public class GlitchControl : MonoBehaviour
     void Start()
     {
         volume = gameObject.GetComponent<Volume>();
-        // Weight starts at 1, so the effect stays fully on until the first burst ends.
-        volume.weight = 1f;
+        // Weight starts at 0, so the effect shows only during the bursts.
+        volume.weight = 0f;
         ac = GetComponent<AudioSource>();
         StartCoroutine(ScreenTimer());
     }

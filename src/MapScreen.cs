@@ -22,11 +22,13 @@ public class MapScreen : GraphicRaycaster
             var position = new Vector3(hit.textureCoord.x, hit.textureCoord.y);
             position.x *= screenCamera.targetTexture.width;
             position.y *= screenCamera.targetTexture.height;
-            // eventData.position is overwritten, so later raycasters for this event see texture
-            // pixels, not screen pixels.
+            // The screen canvas is raycast at texture pixels; screen pixels are put back for later
+            // raycasters and the input module.
+            Vector2 screenPosition = eventData.position;
             eventData.position = position;
 
             screenCaster.Raycast(eventData, resultAppendList);
+            eventData.position = screenPosition;
         }
     }
 }

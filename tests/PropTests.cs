@@ -94,14 +94,17 @@ public class PropTests : GameTest
         Assert.True(bursts.Length >= 2);
         Assert.All(bursts, n => Assert.True(new[] { 1, 2, 3 }.Any(k => Mathf.Abs(n / 60f - k * 0.38f) < 0.03f), n + " frames"));
         Assert.All(Regex.Matches(runs, "(?<=1)0+(?=1)"), m => Assert.InRange(m.Length / 60f, 0.49f, 2.93f));
-        Assert.Equal(on.Skip(runs.IndexOf('0')), playing.Skip(runs.IndexOf('0')));
+        Assert.Equal(on, playing);
 
         Transform screen = Host.Find("Screen").transform;
-        Vector3 view = Camera.main.WorldToViewportPoint(screen.TransformPoint(new Vector3(0f, 0f, -0.5f)));
-        PointerEventData pointer = new PointerEventData(null) { position = new Vector2(view.x * Screen.width, view.y * Screen.height) };
-        Find<MapScreen>().Raycast(pointer, new List<RaycastResult>());
-        Assert.Equal(512f, pointer.position.x, 1);
-        Assert.Equal(256f, pointer.position.y, 1);
+        Transform start = Host.Find("MapCanvas/Buttons/Start_Button").transform;
+        Vector3 view = Camera.main.WorldToViewportPoint(screen.TransformPoint(new Vector3(start.position.x / 1024f - 0.5f, start.position.y / 512f - 0.5f, -0.5f)));
+        Vector2 onScreen = new Vector2(view.x * Screen.width, view.y * Screen.height);
+        PointerEventData pointer = new PointerEventData(null) { position = onScreen };
+        List<RaycastResult> hits = new List<RaycastResult>();
+        Find<MapScreen>().Raycast(pointer, hits);
+        Assert.Contains(hits, h => h.gameObject == start.gameObject);
+        Assert.Equal(onScreen, pointer.position);
         NoErrors();
     }
 
