@@ -31,8 +31,7 @@ public class DeathScreenFade : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        // This runs on every frame after death, so the deletes and both coroutines start again
-        // each frame. Each load coroutine still fires 4 seconds after it was started.
+        // Runs once: the script disables itself after death, while its coroutines play on.
         if(player.GetComponent<PlayerHealth>().GetHealth() <= 0)
         {
             inventory.canInteract = false;
@@ -55,6 +54,7 @@ public class DeathScreenFade : MonoBehaviour
 
             StartCoroutine(FadeImage(true));
             StartCoroutine(GoToMenuScreen(4f));
+            enabled = false;
         }
     }
 

@@ -152,7 +152,7 @@ public class PauseMenu : MonoBehaviour
 
         }
         player = GameObject.FindGameObjectWithTag("Player");
-        // ResumeGame below needs the dungeon's inventory, which is spawned with the player.
+        // ResumeGame below uses the dungeon's inventory, which is spawned with the player.
         if(dungeon == true && inventory == null){
             inventory = FindAnyObjectByType<InventoryController>();
         }
@@ -195,7 +195,7 @@ public class PauseMenu : MonoBehaviour
         }
 
         // This runs every frame, so the pause check below overrides the inventory check: movement
-        // stays off while paused even with the inventory closed.
+        // stays off while paused even with the inventory closed. A dead player is not moved again.
         if (dungeon == true){
             if (inventory != null)
             {
@@ -203,7 +203,7 @@ public class PauseMenu : MonoBehaviour
                 {
                     player.GetComponent<PlayerHealth>().TogglePlayerMovement(false);
 
-                }else
+                }else if (player.GetComponent<PlayerHealth>().GetHealth() > 0)
                 {
                     player.GetComponent<PlayerHealth>().TogglePlayerMovement(true);
 
@@ -261,7 +261,8 @@ public class PauseMenu : MonoBehaviour
         if(escapePod == true){
             screen.SetActive(true);
         }
-        if(dungeon == true){
+        // The dungeon's inventory may not be spawned yet when Start calls this.
+        if(dungeon == true && inventory != null){
             inventory.canInteract = true;
         }
         // Clear drops whichever panel was showing, so the next pause starts from the main buttons.

@@ -90,12 +90,16 @@ public class PlayerHealth : MonoBehaviour
 
     public void RemoveHealth(int amount)
     {
-        // Health is floored at 0, and Death runs whenever a hit leaves it at or below 0.
+        // Health is floored at 0, and Death runs once, on the hit that takes it there.
+        bool alive = playerHealth > 0;
         playerHealth -= amount;
         if (playerHealth <= 0)
         {
             playerHealth = 0;
-            Death();
+            if (alive)
+            {
+                Death();
+            }
         }
         // Played after Death, so the fatal hit is still heard.
         playerSounds.DamageSound(amount);

@@ -93,6 +93,7 @@ public class PlayerTests : GameTest
         Assert.False(Find<ChangeWeapon>().enabled);
         Assert.False(Find<PlayerMovement>().enabled);
         Wait(1f);
+        Assert.False(Find<PlayerMovement>().enabled);
         InventoryController inventory = Find<InventoryController>();
         Assert.False(inventory.canInteract);
         Assert.False(inventory.isActive);
