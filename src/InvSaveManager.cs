@@ -104,7 +104,7 @@ public class InvSaveManager : MonoBehaviour
             writer.Write(playerHealth);
 
             // Magazines are written only when a ChangeWeapon exists, and LoadStuff reads them
-            // under the same check.
+            // only when there is one and the file holds them.
             if(FindObjectOfType<ChangeWeapon>())
             {
                 ChangeWeapon wep = FindObjectOfType<ChangeWeapon>();
@@ -177,7 +177,8 @@ public class InvSaveManager : MonoBehaviour
             invControl.SetHealth(health);
             playerHealth = health;
 
-            if (FindObjectOfType<ChangeWeapon>())
+            // A save made where no ChangeWeapon was holds no magazines.
+            if (FindObjectOfType<ChangeWeapon>() && reader.BaseStream.Position < reader.BaseStream.Length)
             {
                 ChangeWeapon wep = FindObjectOfType<ChangeWeapon>();
 

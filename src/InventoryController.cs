@@ -291,6 +291,7 @@ public class InventoryController : MonoBehaviour
                 selectedItem = null;
             }
 
+            item2.SetItemsInStack(0);
             Destroy(item2.gameObject);
         }
         else
@@ -298,6 +299,7 @@ public class InventoryController : MonoBehaviour
             int remainder = item1.GetItemsInStack() + item2.GetItemsInStack() - item1.itemData.maxStack;
 
             item1.SetItemsInStack(item1.itemData.maxStack);
+            item2.SetItemsInStack(0);
             Destroy(item2.gameObject);
             AddItem(item1.itemData, remainder, false, useStack, null, null);
             
@@ -363,9 +365,15 @@ public class InventoryController : MonoBehaviour
         
         for (int i = 0; i < itemsToPickUp.Count; i++)
         {
-            AddItem(itemsToPickUp[i].itemData, itemsToPickUp[i].GetItemsInstack(), false, true, null, itemsToPickUp[i]);
-            
-            Destroy(itemsToPickUp[i].gameObject);
+            // A pick-up that found no space stays in the world and can be picked up again.
+            if (AddItem(itemsToPickUp[i].itemData, itemsToPickUp[i].GetItemsInstack(), false, true, null, itemsToPickUp[i]))
+            {
+                Destroy(itemsToPickUp[i].gameObject);
+            }
+            else
+            {
+                itemsToPickUp[i].canPickUp = true;
+            }
             yield return new WaitForSeconds(time);
         }
         
@@ -674,8 +682,9 @@ public class InventoryController : MonoBehaviour
 
     private void UseActiveItem(InventoryItem item)
     {
-        // Destroy waits until frame end, so itemData can still be read below.
-        Destroy(item.gameObject);
+        // Takes one unit; an emptied item is destroyed at frame end, so itemData can still be read
+        // below.
+        RemoveItem(null, item.itemID);
         switch (item.itemData.activeItemType)
         {
             case ItemData.ActiveItemType.SmallHealth:
@@ -844,15 +853,16 @@ public class InventoryController : MonoBehaviour
    
     /// <summary>
     /// With randomize set, the item goes to the hovered grid and is skipped when there is none.
-    /// Otherwise it goes to pos, or to the first free spot in the main grid.
+    /// Otherwise it goes to pos, or to the first free spot in the main grid. Returns false when the
+    /// item found no place and was discarded.
     /// </summary>
-    public void AddItem(ItemData data, int itemsInStack, bool randomize, bool stack, Vector2Int? pos = null, ItemPickUp item = null)
+    public bool AddItem(ItemData data, int itemsInStack, bool randomize, bool stack, Vector2Int? pos = null, ItemPickUp item = null)
     {
         if (randomize)
         {
             if (selectedItemGrid == null)
             {
-                return;
+                return false;
             }
         }
 
@@ -885,9 +895,10 @@ public class InventoryController : MonoBehaviour
             StackItems(itemToInsert);
         }
 
-        if (itemToInsert == null)
+        // A stack merged away above is emptied and only destroyed at frame end.
+        if (itemToInsert.GetItemsInStack() == 0)
         {
-            return;
+            return true;
         }
 
         InventoryItem test = itemToInsert;
@@ -911,7 +922,7 @@ public class InventoryController : MonoBehaviour
         if (posOnGrid == null)
         {
             Destroy(test.gameObject);
-            return;
+            return false;
         }
 
         
@@ -925,6 +936,7 @@ public class InventoryController : MonoBehaviour
         }
         // Matches the new icon's visibility to whether the inventory is open.
         itemToInsert.GetComponent<Image>().enabled = isActive;
+        return true;
     }
     
     public int itemID;

@@ -22,7 +22,7 @@ public class ItemPickUp : MonoBehaviour
     [SerializeField]
     private Rigidbody rb;
 
-    private bool canPickUp = true;
+    internal bool canPickUp = true;
 
     GameObject player;
 

@@ -5,6 +5,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.Hosting;
 using Xunit;
+using Object = UnityEngine.Object;
 
 public class GridInventoryTests : GameTest
 {
@@ -113,6 +114,38 @@ public class GridInventoryTests : GameTest
         Host.Frame();
         Assert.Equal(90, Find<PlayerHealth>().GetHealth());
         Assert.Equal("M.L//.....PP", Map());
+
+        ItemData kits = Object.Instantiate(Controller.allItems.First(i => i.name == "Medium ammo").itemData);
+        kits.type = ItemData.ItemType.ActiveItem;
+        kits.activeItemType = ItemData.ActiveItemType.SmallHealth;
+        Controller.AddItem(kits, 3, false, false, new Vector2Int(1, 0));
+        Host.Frame();
+        Host.Key(KeyCode.Alpha2);
+        Host.Frame();
+        Assert.Equal(100, Find<PlayerHealth>().GetHealth());
+        Assert.Equal(2, Stack(1, 0));
+        NoErrors();
+    }
+
+    [Fact]
+    public void TwoPickUpsForTheLastFreeCellLeaveOneInTheWorld()
+    {
+        StartLevel();
+        Wait(0.3f);
+        for (int i = 0; i < 46; i++)
+        {
+            Controller.AddItem(Controller.itemDataRefs[2], 1, false, false);
+        }
+        GameObject kit = Host.Find("Pickups/Small health pickup");
+        GameObject first = Object.Instantiate(kit, Find<PlayerHealth>().transform.position, Quaternion.identity);
+        GameObject second = Object.Instantiate(kit, Find<PlayerHealth>().transform.position, Quaternion.identity);
+        Host.Frame();
+        Host.Key(KeyCode.E);
+        Host.Key(KeyCode.E);
+        Wait(0.1f);
+        Assert.Single(Controller.allItems, i => i.name == "Small health");
+        Assert.True(first == null);
+        Assert.True(second != null);
         NoErrors();
     }
 
@@ -146,6 +179,11 @@ public class GridInventoryTests : GameTest
         Assert.Equal(18, Stack(4, 3));
         Assert.Equal(70, Find<PlayerHealth>().GetHealth());
         Assert.Equal(new[] { 12, 0, 0 }, Find<ChangeWeapon>().savedMagazines);
+
+        File.WriteAllBytes(SavePath("InvSaveFile"), new[] { 2, 0, 55 }.SelectMany(BitConverter.GetBytes).ToArray());
+        StartLevel();
+        Wait(0.2f);
+        Assert.Equal(55, Find<PlayerHealth>().GetHealth());
         NoErrors();
     }
 
