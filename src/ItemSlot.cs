@@ -35,7 +35,7 @@ public class ItemSlot
 
     /// <summary>
     /// Two filled slots swap only when their types match; with one slot empty the item moves
-    /// across; two empty slots return false.
+    /// across if that slot accepts it; two empty slots return false.
     /// </summary>
     public bool swapItemsWith(ItemSlot other) {
         if (!(other.GetItem() == null) && !(Item == null)) {
@@ -47,15 +47,16 @@ public class ItemSlot
             }
         }
         else if ((other.GetItem() == null) && !(Item == null)) {
-            ItemData temp = Item;
-            Item = null;
-            other.SetItem(temp);
-            return true;
+            if (other.SetItem(Item)) {
+                Item = null;
+                return true;
+            }
         }
         else if (!(other.GetItem() == null) && (Item == null)) {
-            Item = other.GetItem();
-            other.SetItem(null);
-            return true;
+            if (SetItem(other.GetItem())) {
+                other.SetItem(null);
+                return true;
+            }
         }
         return false;
     }

@@ -48,6 +48,11 @@ public class ItemSlotTests : GameTest
         Assert.Same(pistol, a.GetItem());
         Assert.Same(rifle, b.GetItem());
 
+        Assert.False(a.swapItemsWith(other));
+        Assert.False(other.swapItemsWith(a));
+        Assert.Same(pistol, a.GetItem());
+        Assert.Null(other.GetItem());
+
         other.SetItem(Item(ItemData.ItemType.ActiveItem));
         Assert.False(a.swapItemsWith(other));
         Assert.Same(pistol, a.GetItem());
