@@ -48,9 +48,10 @@ public class MusicPlayer : MonoBehaviour
         }
         else
         {
-            // Destroy takes effect at the end of the frame, so the rest of Start still runs on a
-            // duplicate; its OnDestroy then removes the sceneLoaded handler it adds.
+            // Destroy takes effect at the end of the frame, so a duplicate leaves Start at once
+            // and never touches the shared channels.
             Destroy(gameObject);
+            return;
         }
         sfxMixer = sfxMixerg.audioMixer;
 
@@ -247,15 +248,15 @@ public class MusicPlayer : MonoBehaviour
 
         newSoos.clip = newClip;
         newSoos.Play();
+        volumeBeforeZero = GetSFXLevel();
 
         while (timeElapsed < timeToFade)
         {
             newSoos.volume = Mathf.Lerp(0, 1, timeElapsed / timeToFade);
             currentAudioSource.volume = Mathf.Lerp(1, 0, timeElapsed / timeToFade);
-            // Advances by the fixed step while the loop yields once per frame, so the fade's real
-            // length depends on frame rate. At 0.02 s, 4.25 s takes about 213 frames: roughly 3.5
-            // s at 60 fps or 7.1 s at 30 fps.
-            timeElapsed += Time.fixedDeltaTime;
+            // Advances by the unscaled frame time, so the fade lasts 4.25 s at any frame rate, even
+            // while the time scale is 0 or 3.
+            timeElapsed += Time.unscaledDeltaTime;
 
             if (AmbianceSoos.isPlaying)
             {
@@ -266,9 +267,8 @@ public class MusicPlayer : MonoBehaviour
             if (SFXSoos.isPlaying)
             {
                 sfxMixer = sfxMixerg.audioMixer;
-                volumeBeforeZero = GetSFXLevel();
                 // The exposed SFX parameter is forced to 0 on every pass while the source volume
-                // fades.
+                // fades; the level from before the fade is put back at its end.
                 sfxMixer.SetFloat("SFX", 0f);
                 SFXSoos.volume = Mathf.Lerp(1, 0, timeElapsed / timeToFade);
 
@@ -278,10 +278,13 @@ public class MusicPlayer : MonoBehaviour
         }
 
 
-        // Volumes are not restored. Ambient and SFX stay at their faded level, and the old music
-        // channel is raised again only by a later fade into it.
+        // Ambient and SFX stop at full volume with the SFX level restored, so later sounds are
+        // heard; the old music channel is raised again only by a later fade into it.
         currentAudioSource.Stop();
         AmbianceSoos.Stop();
         SFXSoos.Stop();
+        AmbianceSoos.volume = 1;
+        SFXSoos.volume = 1;
+        sfxMixer.SetFloat("SFX", volumeBeforeZero);
     }
 }

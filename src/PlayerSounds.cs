@@ -19,7 +19,7 @@ public class PlayerSounds : MonoBehaviour
         // A footstep is skipped while the source is playing, so steps never overlap.
         if (!aud.isPlaying)
         {
-            aud.clip = footSteps[0];
+            aud.clip = footSteps[step];
             aud.Play();
             if (step == 0)
             {

@@ -34,15 +34,16 @@ public class MusicTests : GameTest
         Host.ClickUi("Back");
         Host.ClickUi("BackButton");
         Host.ClickUi("PlayButton");
-        Host.Frames(107);
+        Host.Frames(128);
         Assert.Equal("EscapePod_Puppet", ActiveScene);
         Assert.Equal(0.5f, Source("Music0").volume, 1);
         Assert.Equal(0.5f, Source("Music1").volume, 1);
         Assert.Equal(0.5f, Source("Ambient").volume, 1);
-        Host.Frames(107);
+        Host.Frames(128);
         Assert.Equal(new[] { 1 }, Playing);
         Assert.Equal("PodMusic", Source("Music1").clip.name);
         Assert.False(Source("Ambient").isPlaying);
+        Assert.Equal(1f, Source("Ambient").volume);
 
         Host.Key(KeyCode.Space);
         Host.Seed(6);
@@ -70,7 +71,7 @@ public class MusicTests : GameTest
         health.RemoveHealth(19);
         health.RemoveHealth(20);
         health.AddHealth(10);
-        Assert.Matches("^Footstep0 Footstep0 Hurt[01] BigHurt Heal$", string.Join(" ", Heard(health)));
+        Assert.Matches("^Footstep0 Footstep1 Hurt[01] BigHurt Heal$", string.Join(" ", Heard(health)));
         GameObject grenade = Host.Find("Player(Clone)/Character/Model/Hand/GrenadeFrag");
         grenade.SetActive(true);
         Host.Frame();
@@ -109,13 +110,20 @@ public class MusicTests : GameTest
         AudioMixer mixer = Resources.Load<AudioMixerGroup>("AudioMixer").audioMixer;
         Assert.Equal(-20f, Host.Parameter(mixer, "SFX"));
         Load("EndScreen_Puppet");
-        Host.Frames(214);
+        Host.Frames(256);
         Assert.Equal(new[] { 4 }, Playing);
         Assert.False(Source("SoundFX").isPlaying);
-        Assert.Equal(0f, Host.Parameter(mixer, "SFX"));
+        Assert.Equal(1f, Source("SoundFX").volume);
+        Assert.Equal(-20f, Host.Parameter(mixer, "SFX"));
         Load("MainMenu_Puppet");
-        Wait(4f);
+        Wait(4.3f);
         Assert.Equal(new[] { 0 }, Playing);
+        Assert.Single(Object.FindObjectsOfType<MusicPlayer>());
+        GameObject menuMusic = Source("Music0").gameObject;
+        int plays = Host.Sounds.Count(s => s.source == menuMusic);
+        Object.Instantiate(Host.Get<GameObject>(Find<MusicPlayerChecker>(), "bananaPrefab"));
+        Wait(0.1f);
+        Assert.Equal(plays, Host.Sounds.Count(s => s.source == menuMusic));
         Assert.Single(Object.FindObjectsOfType<MusicPlayer>());
         NoErrors();
     }
@@ -142,7 +150,7 @@ public class MusicTests : GameTest
         foreach (string scene in scenes.Split(','))
         {
             Load(scene);
-            Host.Frames(214);
+            Host.Frames(256);
         }
         Assert.Equal(new[] { channel }, Playing);
         Assert.InRange(Source("Music" + channel).volume, 0.99f, 1f);
