@@ -91,8 +91,8 @@ public class FragGrenade : MonoBehaviour
         {
             float min = 0f;
             // Damage falls off linearly with distance: with radius 10 and distance 4, final is
-            // 6/10 = 0.6, so damage 50 gives 30 before scaling.
-            float calc = explosionRadius - Vector3.Distance(gameobject.transform.position, transform.position);
+            // 6/10 = 0.6, so damage 50 gives 30 before scaling; at the radius and beyond it is 0.
+            float calc = Mathf.Max(min, explosionRadius - Vector3.Distance(gameobject.transform.position, transform.position));
             float final = (calc) / (explosionRadius - min);
 
             takenDamage.Add(gameobject);

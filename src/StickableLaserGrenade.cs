@@ -69,9 +69,9 @@ public class StickableLaserGrenade : MonoBehaviour
             else
             {
                 lineRenderer.SetPosition(0, transform.position);
-                var tar = transform.localPosition;
+                var tar = Vector3.zero;
                 tar.z += 100f;
-                Vector3 targetPosition = transform.TransformPoint(tar);
+                Vector3 targetPosition = transform.position + transform.TransformDirection(tar);
                 lineRenderer.SetPosition(1, targetPosition);
             }
         }
@@ -133,15 +133,15 @@ public class StickableLaserGrenade : MonoBehaviour
 
     /// <summary>
     /// Each object is damaged once per blast. Proximity falls linearly from 1 at the centre to 0 at
-    /// the radius. For example, radius 5, distance 2 and damage 50 give 0.6, so an entity takes 60
-    /// and the player 15.
+    /// the radius and stays 0 beyond it. For example, radius 5, distance 2 and damage 50 give 0.6,
+    /// so an entity takes 60 and the player 15.
     /// </summary>
     void CalculateDamage(GameObject gameobject, Entity entity)
     {
         if (takenDamage.Contains(gameobject))
             return;
 
-        float Proximity = (explosionRadius - Vector3.Distance(gameobject.transform.position, transform.position)) / (explosionRadius - 0);
+        float Proximity = Mathf.Max(0f, explosionRadius - Vector3.Distance(gameobject.transform.position, transform.position)) / (explosionRadius - 0);
         takenDamage.Add(gameobject);
         if (entity != null)
         {

@@ -87,6 +87,12 @@ public class GrenadeTests : GameTest
         Assert.Equal("wall", sticky.transform.parent.tag);
         Assert.Null(sticky.GetComponent<Rigidbody>());
         Assert.Equal(-5.8f, beam.GetPosition(1).x, 2);
+        Transform wall = sticky.transform.parent;
+        wall.position += Vector3.up * 50f;
+        Wait(0.05f);
+        Assert.True(Vector3.Distance(sticky.transform.position + sticky.transform.forward * 100f, beam.GetPosition(1)) < 0.01f);
+        wall.position -= Vector3.up * 50f;
+        Wait(0.05f);
         GameObject second = Enemy(new Vector3(3f, 0f, sticky.transform.position.z));
         Wait(0.1f);
         Assert.Equal(0, beam.positionCount);
