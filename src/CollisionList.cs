@@ -65,6 +65,7 @@ public class CollisionList : MonoBehaviour
         foreach (Collider c in MarkForRemoval)
         {
             colliders.Remove(c);
+            CollidingWithPlayer = colliders.Exists(other => other != null && other.GetComponentInChildren<PlayerMovement>());
         }
         MarkForRemoval = new List<Collider>();
     }

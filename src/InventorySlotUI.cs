@@ -46,6 +46,7 @@ public class InventorySlotUI : MonoBehaviour
     /// Selecting tweens in 0.03s, deselecting in 0.05s.
     /// </summary>
     public void SetSelected(bool set) {
+        StopAllCoroutines();
         if (set) {
             StartCoroutine(TweenSizeAndPosition(Size + selectSizeOffset, startingPosition + selectOffset, 0.03f));
     
@@ -68,10 +69,13 @@ public class InventorySlotUI : MonoBehaviour
             // frames.
             t += Time.deltaTime / TweenTime;
             rt.sizeDelta = Vector2.Lerp(TweenStartSize, TargetSize, t);
+            transform.position = Vector3.Lerp(TweenStartPosition, TargetPosition, t);
         }
 
-        // t usually overshoots 1, so the size is set exactly to the target at the end.
+        // t usually overshoots 1, so the size and position are set exactly to the target at the
+        // end.
         rt.sizeDelta = TargetSize;
+        transform.position = TargetPosition;
 
 
     }

@@ -75,9 +75,9 @@ public class LootPrompt : MonoBehaviour
         text.gameObject.SetActive(value: true);
         Vector2 vector = Camera.main.WorldToViewportPoint(pos.position);
         Vector2 vector2 = new Vector2(vector.x * canvasRectTransform.sizeDelta.x, vector.y * canvasRectTransform.sizeDelta.y);
-        Vector2 vector3 = new Vector2(480f, 270f);
-        // Subtracting 480x270 treats the anchor as the centre of a 960x540 canvas, e.g. viewport
-        // (0.5, 0.5) lands at (0, 0) before additionalOffset.
+        Vector2 vector3 = canvasRectTransform.sizeDelta / 2f;
+        // Subtracting the canvas half-size measures from its centre anchor, e.g. viewport (0.5,
+        // 0.5) lands at (0, 0) before additionalOffset.
         rect.anchoredPosition = vector2 - vector3 - additionalOffset;
     }
 

@@ -135,8 +135,7 @@ public class MainCamera : MonoBehaviour
 
     float ClampOnScreen(float angle)
     {
-        // A lerp factor of 0 returns the angle unchanged.
-        return Mathf.Lerp(angle, 0f, 0f);
+        return Mathf.Lerp(angle, 0f, 1f);
     }
 
     private Vector2 GetInput()

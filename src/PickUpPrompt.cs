@@ -42,7 +42,7 @@ public class PickUpPrompt : MonoBehaviour
         text.text = itemData.itemName;
         Vector2 vector = Camera.main.WorldToViewportPoint(pos.position);
         Vector2 vector2 = new Vector2(vector.x * canvasRectTransform.sizeDelta.x, vector.y * canvasRectTransform.sizeDelta.y);
-        rect.anchoredPosition = vector2 - new Vector2(480f, 270f);
+        rect.anchoredPosition = vector2 - canvasRectTransform.sizeDelta / 2f;
     }
 
     public void HidePrompt()

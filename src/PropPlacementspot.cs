@@ -186,17 +186,15 @@ public class PropPlacementspot : MonoBehaviour
 
         if(walls.Count > 0)
         {
-            Transform ClosestCollider = walls[0].transform.parent;
+            Collider ClosestCollider = walls[0];
             foreach (Collider col in walls)
             {
-                // Each candidate collider is measured against the transform already chosen, which
-                // is a parent, so the two sides of this comparison measure different objects.
                 if(Vector3.Distance(base.transform.position, col.transform.position) < Vector3.Distance(base.transform.position, ClosestCollider.transform.position))
                 {
-                    ClosestCollider = col.transform.parent;
+                    ClosestCollider = col;
                 }
             }
-            ClosestWall = ClosestCollider;
+            ClosestWall = ClosestCollider.transform.parent;
             return ClosestWall;
         }
         return null;

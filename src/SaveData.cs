@@ -140,12 +140,16 @@ public class SaveData : MonoBehaviour
     public void LoadMapData()
     {
 
-        string json = File.ReadAllText(Application.persistentDataPath + "/MapData.json");
-        // FromJson builds a new MapData. Any field missing from the file gets its default value of
-        // 0.
-        mapData = JsonUtility.FromJson<MapData>(json);
+        // Without a saved map the current values stay.
+        if (File.Exists(Path.Combine(Application.persistentDataPath, "MapData.json")))
+        {
+            string json = File.ReadAllText(Application.persistentDataPath + "/MapData.json");
+            // FromJson builds a new MapData. Any field missing from the file gets its default value
+            // of 0.
+            mapData = JsonUtility.FromJson<MapData>(json);
 
-        Debug.Log("Loaded Map Data");
+            Debug.Log("Loaded Map Data");
+        }
         Debug.Log("Data: MapSize: "+ mapData.GetMapSize() + " MapBiome: " + mapData.GetMapBiome() + " MapReward: " + mapData.GetMapReward());
     }
 
