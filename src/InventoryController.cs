@@ -602,8 +602,7 @@ public class InventoryController : MonoBehaviour
         // 1 of hideableObjects show with the inventory, entry 1 only if key info is on, and
         // entries from 2 up show while it is closed.
         isActive = !isActive;
-        // A dead player's movement stays off.
-        if (health != null && health.GetHealth() > 0)
+        if (health != null)
         {
             health.TogglePlayerMovement(!isActive);
         }

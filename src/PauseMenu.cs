@@ -195,7 +195,7 @@ public class PauseMenu : MonoBehaviour
         }
 
         // This runs every frame, so the pause check below overrides the inventory check: movement
-        // stays off while paused even with the inventory closed. A dead player is not moved again.
+        // stays off while paused even with the inventory closed.
         if (dungeon == true){
             if (inventory != null)
             {
@@ -203,7 +203,7 @@ public class PauseMenu : MonoBehaviour
                 {
                     player.GetComponent<PlayerHealth>().TogglePlayerMovement(false);
 
-                }else if (player.GetComponent<PlayerHealth>().GetHealth() > 0)
+                }else
                 {
                     player.GetComponent<PlayerHealth>().TogglePlayerMovement(true);
 

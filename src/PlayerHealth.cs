@@ -132,6 +132,11 @@ public class PlayerHealth : MonoBehaviour
 
     public void TogglePlayerMovement(bool enable)
     {
+        // A dead player's movement stays off, whoever asks for it back.
+        if (enable && playerHealth <= 0)
+        {
+            return;
+        }
         m_gunLaser.enabled = enable;
         m_Movement.enabled = enable;
         m_playerShooting.enabled = enable;
