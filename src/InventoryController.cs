@@ -335,7 +335,7 @@ public class InventoryController : MonoBehaviour
     
     /// <summary>
     /// Probes for space by building a throw-away item and destroying it once the grid has been
-    /// checked.
+    /// checked. Destroy waits until frame end, so it leaves allItems at once.
     /// </summary>
     public bool CheckIfCanPickup(ItemData data, int itemsInStack)
     {
@@ -345,6 +345,7 @@ public class InventoryController : MonoBehaviour
         Vector2Int? posOnGrid = invGrid.FindSpaceForObject(newItem);
         
         Destroy(newItem.gameObject);
+        allItems.Remove(newItem);
 
         if (posOnGrid == null)
         {

@@ -242,6 +242,13 @@ public class GridInventoryTests : GameTest
         Assert.Equal(10, Stack(gridFull ? 9 : 3, gridFull ? 4 : 0));
         Assert.Equal(70, Controller.lightAmmoInInv);
         Assert.Null(Host.Find("Pickups/Light ammo pickup"));
+        if (gridFull)
+        {
+            Walk(KeyCode.D, 0.8f);
+            Host.Key(KeyCode.E);
+            Wait(0.1f);
+            Assert.NotNull(Host.Find("Pickups/Medium ammo pickup"));
+        }
         NoErrors();
     }
 
