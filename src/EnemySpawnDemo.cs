@@ -15,18 +15,18 @@ public class EnemySpawnDemo : MonoBehaviour
     {
         // Forces quality level 3 with expensive changes applied on every load, including F1
         // reloads.
-        QualitySettings.SetQualityLevel(3, applyExpensiveChanges: true);
+        QualitySettings.SetQualityLevel(3, true);
     }
 
     private void Update()
     {
         if (Input.GetKeyDown(KeyCode.X))
         {
-            Object.Instantiate(enemyprefab).transform.position = base.transform.position;
+            Instantiate(enemyprefab).transform.position = transform.position;
         }
         if (Input.GetKeyDown(KeyCode.Z))
         {
-            Object.Instantiate(leaperprefab).transform.position = base.transform.position;
+            Instantiate(leaperprefab).transform.position = transform.position;
         }
         if (Input.GetKeyDown(KeyCode.F1))
         {

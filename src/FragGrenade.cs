@@ -99,12 +99,12 @@ public class FragGrenade : MonoBehaviour
             if (entity != null)
             {
                 // Entities take double the scaled damage: 30 becomes 60.
-                entity.TakeDamage((int)((float)damage * final) * 2);
+                entity.TakeDamage((int)(damage * final) * 2);
             }
             else
             {
                 // The player takes half the scaled damage, using integer division: 30 becomes 15.
-                FindObjectOfType<PlayerHealth>().RemoveHealth((int)((float)damage * final) / 2);
+                FindObjectOfType<PlayerHealth>().RemoveHealth((int)(damage * final) / 2);
             }
         }
     }

@@ -200,7 +200,7 @@ public class GrenadeThrowing : MonoBehaviour
     }
     void Throw()
     {
-        GameObject grenade = Instantiate(grenadePrefab) as GameObject;
+        GameObject grenade = Instantiate(grenadePrefab);
 
         Rigidbody r = grenade.GetComponent<Rigidbody>();
         grenade.transform.position = releasePosition.position;

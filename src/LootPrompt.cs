@@ -28,7 +28,7 @@ public class LootPrompt : MonoBehaviour
     private void Start()
     {
         text = GetComponentInChildren<TextMeshProUGUI>();
-        text.gameObject.SetActive(value: false);
+        text.gameObject.SetActive(false);
         rect = GetComponent<RectTransform>();
         img = GetComponent<Image>();
         canvasRectTransform = GetComponentInParent<Canvas>().GetComponent<RectTransform>();
@@ -72,7 +72,7 @@ public class LootPrompt : MonoBehaviour
         isPrompted = true;
         fill.enabled = true;
         img.enabled = true;
-        text.gameObject.SetActive(value: true);
+        text.gameObject.SetActive(true);
         Vector2 vector = Camera.main.WorldToViewportPoint(pos.position);
         Vector2 vector2 = new Vector2(vector.x * canvasRectTransform.sizeDelta.x, vector.y * canvasRectTransform.sizeDelta.y);
         Vector2 vector3 = canvasRectTransform.sizeDelta / 2f;
@@ -86,8 +86,8 @@ public class LootPrompt : MonoBehaviour
         fill.fillAmount = 0f;
         img.enabled = false;
         fill.enabled = false;
-        text.gameObject.SetActive(value: false);
-        if ((bool)promptedItem && (bool)promptedItem.GetComponent<AudioSource>())
+        text.gameObject.SetActive(false);
+        if (promptedItem && promptedItem.GetComponent<AudioSource>())
         {
             promptedItem.GetComponent<AudioSource>().Stop();
         }

@@ -189,7 +189,7 @@ public class PropPlacementspot : MonoBehaviour
             Collider ClosestCollider = walls[0];
             foreach (Collider col in walls)
             {
-                if(Vector3.Distance(base.transform.position, col.transform.position) < Vector3.Distance(base.transform.position, ClosestCollider.transform.position))
+                if(Vector3.Distance(transform.position, col.transform.position) < Vector3.Distance(transform.position, ClosestCollider.transform.position))
                 {
                     ClosestCollider = col;
                 }

@@ -36,50 +36,50 @@ public class Room : MonoBehaviour
         {//if there is a doorwall where the wall would be it spawns a doorwall instead of a wall
             // Walls go at 0.499 of the cell rather than 0.5, just inside the boundary, so two
             // neighbouring rooms place their walls a hair apart.
-            Object t = Instantiate(DoorWall, transform.position + multiplyVectorByGridSize(Vector3.right) * 0.499f, Quaternion.Euler(0f, 90f, 0f));
-            (t as GameObject).transform.parent = generator.transform;
+            GameObject t = Instantiate(DoorWall, transform.position + multiplyVectorByGridSize(Vector3.right) * 0.499f, Quaternion.Euler(0f, 90f, 0f));
+            t.transform.parent = generator.transform;
         }
         else
         {//if there isn't a door wall
-            Object t = Instantiate(Wall, transform.position + multiplyVectorByGridSize(Vector3.right) * 0.499f, Quaternion.Euler(0f, 90f, 0f));
-            (t as GameObject).transform.parent = generator.transform;
+            GameObject t = Instantiate(Wall, transform.position + multiplyVectorByGridSize(Vector3.right) * 0.499f, Quaternion.Euler(0f, 90f, 0f));
+            t.transform.parent = generator.transform;
         }
 
         col = Physics.OverlapSphere(transform.position + multiplyVectorByGridSize(Vector3.left) * 0.5f, 0.01f, DoorMarkerLayer);
         if (col.Length > 0)
         {//if there is a doorwall where the wall would be it spawns a doorwall instead of a wall
-            Object t = Instantiate(DoorWall, transform.position + multiplyVectorByGridSize(Vector3.left) * 0.499f, Quaternion.Euler(0f, 270f, 0f));
-            (t as GameObject).transform.parent = generator.transform;
+            GameObject t = Instantiate(DoorWall, transform.position + multiplyVectorByGridSize(Vector3.left) * 0.499f, Quaternion.Euler(0f, 270f, 0f));
+            t.transform.parent = generator.transform;
         }
         else
         {//if there isn't a door wall
-            Object t = Instantiate(Wall, transform.position + multiplyVectorByGridSize(Vector3.left) * 0.499f, Quaternion.Euler(0f, 270f, 0f));
-            (t as GameObject).transform.parent = generator.transform;
+            GameObject t = Instantiate(Wall, transform.position + multiplyVectorByGridSize(Vector3.left) * 0.499f, Quaternion.Euler(0f, 270f, 0f));
+            t.transform.parent = generator.transform;
         }
 
         col = Physics.OverlapSphere(transform.position + multiplyVectorByGridSize(Vector3.forward) * 0.5f, 0.01f, DoorMarkerLayer);
         if (col.Length > 0)
         {//if there is a doorwall where the wall would be it spawns a doorwall instead of a wall
-            Object t = Instantiate(DoorWall, transform.position + multiplyVectorByGridSize(Vector3.forward) * 0.499f, Quaternion.Euler(0f, 0f, 0f));
-            (t as GameObject).transform.parent = generator.transform;
+            GameObject t = Instantiate(DoorWall, transform.position + multiplyVectorByGridSize(Vector3.forward) * 0.499f, Quaternion.Euler(0f, 0f, 0f));
+            t.transform.parent = generator.transform;
         }
         else
         {//if there isn't a door wall
-            Object t = Instantiate(Wall, transform.position + multiplyVectorByGridSize(Vector3.forward) * 0.499f, Quaternion.Euler(0f, 0f, 0f));
-            (t as GameObject).transform.parent = generator.transform;
+            GameObject t = Instantiate(Wall, transform.position + multiplyVectorByGridSize(Vector3.forward) * 0.499f, Quaternion.Euler(0f, 0f, 0f));
+            t.transform.parent = generator.transform;
         }
 
         // The back side probes and places at the full 0.5, unlike the other three sides.
         col = Physics.OverlapSphere(transform.position + multiplyVectorByGridSize(Vector3.back) * 0.5f, 0.01f, DoorMarkerLayer);
         if (col.Length > 0)
         {//if there is a doorwall where the wall would be it spawns a doorwall instead of a wall
-            Object t = Instantiate(DoorWall, transform.position + multiplyVectorByGridSize(Vector3.back) * 0.5f, Quaternion.Euler(0f, 180f, 0f));
-            (t as GameObject).transform.parent = generator.transform;
+            GameObject t = Instantiate(DoorWall, transform.position + multiplyVectorByGridSize(Vector3.back) * 0.5f, Quaternion.Euler(0f, 180f, 0f));
+            t.transform.parent = generator.transform;
         }
         else
         {//if there isn't a door wall
-            Object t = Instantiate(Wall, transform.position + multiplyVectorByGridSize(Vector3.back) * 0.5f, Quaternion.Euler(0f, 180f, 0f));
-            (t as GameObject).transform.parent = generator.transform;
+            GameObject t = Instantiate(Wall, transform.position + multiplyVectorByGridSize(Vector3.back) * 0.5f, Quaternion.Euler(0f, 180f, 0f));
+            t.transform.parent = generator.transform;
         }
 
     }
@@ -96,14 +96,14 @@ public class Room : MonoBehaviour
                 break;
             case RoomType.end:
                 {
-                    Object t = Instantiate(EndBlockPrefab, transform.position, Quaternion.identity);
-                    (t as GameObject).transform.parent = generator.transform;
+                    GameObject t = Instantiate(EndBlockPrefab, transform.position, Quaternion.identity);
+                    t.transform.parent = generator.transform;
                     break;
                 }
             case RoomType.side:
                 {
-                    Object t = Instantiate(sideRoomPricePrefab, transform.position, Quaternion.identity);
-                    (t as GameObject).transform.parent = generator.transform;
+                    GameObject t = Instantiate(sideRoomPricePrefab, transform.position, Quaternion.identity);
+                    t.transform.parent = generator.transform;
                     break;
                 }
         }
