@@ -208,9 +208,8 @@ public class GeneratorV2 : MonoBehaviour
 
         SpawnPlayer();
         SpawnEnemies();
-        // Clears the static registries of the helper types once spawning is done; name kept as
-        // declared.
-        FininshGeneration();
+        // Clears the static registries of the helper types once spawning is done.
+        FinishGeneration();
         SpawnLoot();
 
 
@@ -224,7 +223,7 @@ public class GeneratorV2 : MonoBehaviour
         GenerationDone = true;
     }
 
-    private void FininshGeneration()
+    private void FinishGeneration()
     {
         CollisionList.DestroyAll();
         Wall.DestroyAll();

@@ -248,32 +248,32 @@ public class InventoryController : MonoBehaviour
         }
     }
 
-    private void SplitStack(InventoryItem test)
+    private void SplitStack(InventoryItem itemToSplit)
     {
         // Splitting needs a free spot for the new stack. The check is made with the full count,
         // but the new stack only gets half. Example: 7 gives 4 kept and 3 new.
-        if (test.GetItemsInStack() == 1)
+        if (itemToSplit.GetItemsInStack() == 1)
         {
             return;
         }
-        if (!CheckIfCanPickup(test.itemData, test.GetItemsInStack()))
+        if (!CheckIfCanPickup(itemToSplit.itemData, itemToSplit.GetItemsInStack()))
         {
             return;
         }
         int newInStack1;
         int newInStack2;
-        if (test.GetItemsInStack() % 2 == 0)
+        if (itemToSplit.GetItemsInStack() % 2 == 0)
         {
-            newInStack1 = (test.GetItemsInStack() / 2);
-            newInStack2 = (test.GetItemsInStack() / 2);
+            newInStack1 = (itemToSplit.GetItemsInStack() / 2);
+            newInStack2 = (itemToSplit.GetItemsInStack() / 2);
         }
         else
         {
-            newInStack1 = (test.GetItemsInStack() / 2 + 1);
-            newInStack2 = (test.GetItemsInStack() / 2);
+            newInStack1 = (itemToSplit.GetItemsInStack() / 2 + 1);
+            newInStack2 = (itemToSplit.GetItemsInStack() / 2);
         }
-        test.SetItemsInStack(newInStack1);
-        AddItem(test.itemData, newInStack2, false, false, null, null);
+        itemToSplit.SetItemsInStack(newInStack1);
+        AddItem(itemToSplit.itemData, newInStack2, false, false, null, null);
     }
     
     /// <summary>

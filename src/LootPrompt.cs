@@ -73,12 +73,12 @@ public class LootPrompt : MonoBehaviour
         fill.enabled = true;
         img.enabled = true;
         text.gameObject.SetActive(true);
-        Vector2 vector = Camera.main.WorldToViewportPoint(pos.position);
-        Vector2 vector2 = new Vector2(vector.x * canvasRectTransform.sizeDelta.x, vector.y * canvasRectTransform.sizeDelta.y);
-        Vector2 vector3 = canvasRectTransform.sizeDelta / 2f;
+        Vector2 viewportPosition = Camera.main.WorldToViewportPoint(pos.position);
+        Vector2 canvasPosition = new Vector2(viewportPosition.x * canvasRectTransform.sizeDelta.x, viewportPosition.y * canvasRectTransform.sizeDelta.y);
+        Vector2 canvasHalfSize = canvasRectTransform.sizeDelta / 2f;
         // Subtracting the canvas half-size measures from its centre anchor, e.g. viewport (0.5,
         // 0.5) lands at (0, 0) before additionalOffset.
-        rect.anchoredPosition = vector2 - vector3 - additionalOffset;
+        rect.anchoredPosition = canvasPosition - canvasHalfSize - additionalOffset;
     }
 
     public void HidePrompt()

@@ -111,11 +111,11 @@ public class PauseMenu : MonoBehaviour
 
         settingsButtons = settingsTemplate.CloneTree();
 
-        Button compassButton = settingsButtons.Q<Button>("BackButton");
+        Button settingsBackButton = settingsButtons.Q<Button>("BackButton");
         Button volumeButton = settingsButtons.Q<Button>("VolumeSettings");
 
         volumeButton.clicked += VolumeSettingsButtonClicked;
-        compassButton.clicked += backButtonClicked;
+        settingsBackButton.clicked += backButtonClicked;
         graphicSettings = settingsButtons.Q<Button>("GraphicSettings");
 
         masterVolumeValue = audioSliders.Q<Label>("MasterVolumeValue");

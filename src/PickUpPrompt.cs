@@ -40,9 +40,9 @@ public class PickUpPrompt : MonoBehaviour
         img.enabled = true;
         text.gameObject.SetActive(true);
         text.text = itemData.itemName;
-        Vector2 vector = Camera.main.WorldToViewportPoint(pos.position);
-        Vector2 vector2 = new Vector2(vector.x * canvasRectTransform.sizeDelta.x, vector.y * canvasRectTransform.sizeDelta.y);
-        rect.anchoredPosition = vector2 - canvasRectTransform.sizeDelta / 2f;
+        Vector2 viewportPosition = Camera.main.WorldToViewportPoint(pos.position);
+        Vector2 canvasPosition = new Vector2(viewportPosition.x * canvasRectTransform.sizeDelta.x, viewportPosition.y * canvasRectTransform.sizeDelta.y);
+        rect.anchoredPosition = canvasPosition - canvasRectTransform.sizeDelta / 2f;
     }
 
     public void HidePrompt()

@@ -176,8 +176,8 @@ public class StartAndEndCanvas : MonoBehaviour
                 monitorAudioGameObject = GameObject.Find("MonitorAudio");
                 ambientSource = monitorAudioGameObject.GetComponent<AudioSource>();
 
-                AudioMixerGroup bruh = Resources.Load<AudioMixerGroup>("AudioMixer");
-                ambientSource.outputAudioMixerGroup = bruh;
+                AudioMixerGroup mixerGroup = Resources.Load<AudioMixerGroup>("AudioMixer");
+                ambientSource.outputAudioMixerGroup = mixerGroup;
 
                 if (Input.GetKey("space"))
                 {
@@ -185,14 +185,14 @@ public class StartAndEndCanvas : MonoBehaviour
                     ambientSource.pitch = 3;
                     // 0.33333333 is 1/3, the inverse of the 3x pitch and time scale set alongside
                     // it.
-                    bruh.audioMixer.SetFloat("PitchBend2", 0.33333333f);
+                    mixerGroup.audioMixer.SetFloat("PitchBend2", 0.33333333f);
                     Time.timeScale = 3;
 
                 }
                 else
                 {
                     ambientSource.pitch = 1;
-                    bruh.audioMixer.SetFloat("PitchBend2", 1);
+                    mixerGroup.audioMixer.SetFloat("PitchBend2", 1);
                     Time.timeScale = 1;
                 }
             }
@@ -212,8 +212,8 @@ public class StartAndEndCanvas : MonoBehaviour
     {
         // Puts the mixer pitch, the source's pitch and the time scale back to 1 so a held space key
         // does not leave the speed-up behind. Deactivating also stops this Update and its countdown.
-        AudioMixerGroup bruh = Resources.Load<AudioMixerGroup>("AudioMixer");
-        bruh.audioMixer.SetFloat("PitchBend2", 1);
+        AudioMixerGroup mixerGroup = Resources.Load<AudioMixerGroup>("AudioMixer");
+        mixerGroup.audioMixer.SetFloat("PitchBend2", 1);
         ambientSource.pitch = 1;
         Time.timeScale = 1;
         this.gameObject.SetActive(false);
