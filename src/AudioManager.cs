@@ -16,8 +16,7 @@ public class AudioManager : MonoBehaviour
 
     public void OnVolumeChangeEvent(float evt, Slider slider, Label label, string mixerName)
     {
-        float _value = evt;
-        OnVolumeChange(_value, slider, label, mixerName);
+        OnVolumeChange(evt, slider, label, mixerName);
     }
 
     public void OnVolumeChange(float evt, Slider slider, Label label, string mixerName)
@@ -32,9 +31,7 @@ public class AudioManager : MonoBehaviour
     {
         // Slider values are mixer decibels down to -80, so adding 80 shows that floor as 0; -20.4
         // dB gives 59.6, which the cast truncates to 59.
-        float _value = slider.value + 80;
-        int _valueInt = (int)_value;
-        label.text = _valueInt.ToString();
+        label.text = ((int)(slider.value + 80)).ToString();
     }
 
     public void OnStart(Slider masterSlider, Slider musicSlider, Slider SFXSlider, string mixerMaster, string mixerMusic,

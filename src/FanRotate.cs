@@ -43,8 +43,7 @@ public class FanRotate : MonoBehaviour
             FanRotation = FanRotation.normalized;
             // The random 0–2 speed lasts one step only; the else branch puts the unit axis back on
             // the next step.
-            Vector3 FanRotate1 = FanRotation * Random.Range(0f, 2f);
-            FanRotation = FanRotate1;
+            FanRotation *= Random.Range(0f, 2f);
         }
         else
         {

@@ -901,7 +901,6 @@ public class InventoryController : MonoBehaviour
             return true;
         }
 
-        InventoryItem test = itemToInsert;
         Vector2Int? posOnGrid;
         if (randomize)
         {
@@ -921,7 +920,7 @@ public class InventoryController : MonoBehaviour
 
         if (posOnGrid == null)
         {
-            Destroy(test.gameObject);
+            Destroy(itemToInsert.gameObject);
             return false;
         }
 

@@ -115,29 +115,27 @@ public class MusicPlayer : MonoBehaviour
             case "MainMenu":
             case "MainMenu_Puppet":
 
-                AudioSource MusicSoosM0 = MusicSoos0;
-
                 // The target channel itself is never checked, so returning to a scene whose music
                 // is already playing changes nothing.
                 if (MusicSoos1.isPlaying)
                 {
-                    FadeOut(MusicSoos1, MusicSoosM0, mainMenuMusic);
+                    FadeOut(MusicSoos1, MusicSoos0, mainMenuMusic);
                 }
 
                 if (MusicSoos2.isPlaying)
                 {
-                    FadeOut(MusicSoos2, MusicSoosM0, mainMenuMusic);
+                    FadeOut(MusicSoos2, MusicSoos0, mainMenuMusic);
 
                 }
 
                 if (MusicSoos3.isPlaying)
                 {
-                    FadeOut(MusicSoos3, MusicSoosM0, mainMenuMusic);
+                    FadeOut(MusicSoos3, MusicSoos0, mainMenuMusic);
                 }
 
                 if (MusicSoos4.isPlaying)
                 {
-                    FadeOut(MusicSoos4, MusicSoosM0, mainMenuMusic);
+                    FadeOut(MusicSoos4, MusicSoos0, mainMenuMusic);
 
                 }
 
@@ -145,27 +143,25 @@ public class MusicPlayer : MonoBehaviour
             case "EscapePod":
             case "EscapePod_Puppet":
 
-                AudioSource MusicSoosE1 = MusicSoos1;
-
                 if (MusicSoos0.isPlaying)
                 {
-                    FadeOut(MusicSoos0, MusicSoosE1, travelMenuMusic);
+                    FadeOut(MusicSoos0, MusicSoos1, travelMenuMusic);
                 }
 
                 if (MusicSoos2.isPlaying)
                 {
-                    FadeOut(MusicSoos2, MusicSoosE1, travelMenuMusic);
+                    FadeOut(MusicSoos2, MusicSoos1, travelMenuMusic);
 
                 }
 
                 if (MusicSoos3.isPlaying)
                 {
-                    FadeOut(MusicSoos3, MusicSoosE1, travelMenuMusic);
+                    FadeOut(MusicSoos3, MusicSoos1, travelMenuMusic);
                 }
 
                 if (MusicSoos4.isPlaying)
                 {
-                    FadeOut(MusicSoos4, MusicSoosE1, travelMenuMusic);
+                    FadeOut(MusicSoos4, MusicSoos1, travelMenuMusic);
 
                 }
 
@@ -174,29 +170,27 @@ public class MusicPlayer : MonoBehaviour
             case "Build1":
             case "Build1_Puppet":
                 
-                AudioSource MusicSoosB2 = MusicSoos2;
-
                 if (MusicSoos0.isPlaying)
                 {
 
-                    FadeOut(MusicSoos0, MusicSoosB2, dungeonMusic);
+                    FadeOut(MusicSoos0, MusicSoos2, dungeonMusic);
                 }
 
                 if (MusicSoos1.isPlaying)
                 {
-                    FadeOut(MusicSoos1, MusicSoosB2, dungeonMusic);
+                    FadeOut(MusicSoos1, MusicSoos2, dungeonMusic);
 
                 }
 
                 if (MusicSoos3.isPlaying)
                 {
-                    FadeOut(MusicSoos3, MusicSoosB2, dungeonMusic);
+                    FadeOut(MusicSoos3, MusicSoos2, dungeonMusic);
 
                 }
 
                 if (MusicSoos4.isPlaying)
                 {
-                    FadeOut(MusicSoos4, MusicSoosB2, dungeonMusic);
+                    FadeOut(MusicSoos4, MusicSoos2, dungeonMusic);
 
                 }
                 break;
@@ -204,25 +198,21 @@ public class MusicPlayer : MonoBehaviour
             case "Inventory(test)":
             case "Inventory(test)_Puppet":
 
-                AudioSource MusicSoosI3 = MusicSoos3;
-
                 // Only a fade from the menu channel is handled here; arriving from any other scene
                 // leaves its music playing.
                 if (MusicSoos0.isPlaying)
                 {
-                    FadeOut(MusicSoos0, MusicSoosI3, sandboxMusic);
+                    FadeOut(MusicSoos0, MusicSoos3, sandboxMusic);
                 }
 
                 break;
 
             case "EndScreen":
             case "EndScreen_Puppet":
-                AudioSource MusicSoosEnd4 = MusicSoos4;
-
                 // Only arriving from the Build1 channel fades in the end music.
                 if (MusicSoos2.isPlaying)
                 {
-                    FadeOut(MusicSoos2, MusicSoosEnd4, endMusic);
+                    FadeOut(MusicSoos2, MusicSoos4, endMusic);
 
                 }
                 break;
