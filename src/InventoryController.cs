@@ -485,14 +485,14 @@ public class InventoryController : MonoBehaviour
         }
     }
 
-    private void ItemHoverInfo(Vector2 tileGridPosition)
+    private void ItemHoverInfo(Vector2Int tileGridPosition)
     {
-        if (selectedItemGrid.GetDataFromCell((int)tileGridPosition.x, (int)tileGridPosition.y) != null)
+        if (selectedItemGrid.GetDataFromCell(tileGridPosition.x, tileGridPosition.y) != null)
         {
             if (selectedItem == null)
             {
                 isItemInfoActive = true;
-                InventoryItem tempItem = selectedItemGrid.GetDataFromCell((int)tileGridPosition.x, (int)tileGridPosition.y);
+                InventoryItem tempItem = selectedItemGrid.GetDataFromCell(tileGridPosition.x, tileGridPosition.y);
                 setInfoText.gameObject.SetActive(true);
                 setInfoText.SetText(tempItem.name, tempItem.transform.position);  
             }
@@ -736,8 +736,8 @@ public class InventoryController : MonoBehaviour
             // Shifts the mouse point by half of the item's extra cells, at 128 units per cell, so
             // the position is taken from the item's top-left cell. Example: a 3-wide item moves
             // 128 left.
-            position.x -= (selectedItem.itemData.width - 1) * 128f / 2f;
-            position.y += (selectedItem.itemData.height - 1) * 128f / 2f;
+            position.x -= (selectedItem.itemData.width - 1) * ItemGrid.tileSizeWidth / 2f;
+            position.y += (selectedItem.itemData.height - 1) * ItemGrid.tileSizeHeight / 2f;
         }
         
         return selectedItemGrid.GetTileGridPosition(position);

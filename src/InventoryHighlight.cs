@@ -16,8 +16,8 @@ public class InventoryHighlight : MonoBehaviour
     public void SetSize(InventoryItem targetItem)
     {
         Vector2 size = new Vector2();
-        size.x = targetItem.itemData.width * 128f;
-        size.y = targetItem.itemData.height * 128f;
+        size.x = targetItem.itemData.width * ItemGrid.tileSizeWidth;
+        size.y = targetItem.itemData.height * ItemGrid.tileSizeHeight;
         highlighter.sizeDelta = size;
     }
 

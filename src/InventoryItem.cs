@@ -69,8 +69,8 @@ public class InventoryItem : MonoBehaviour{
        
         Vector2 size = new Vector2();
         //set size
-        size.x = itemData.width * 128 - padding;
-        size.y = itemData.height * 128 - padding;
+        size.x = itemData.width * ItemGrid.tileSizeWidth - padding;
+        size.y = itemData.height * ItemGrid.tileSizeHeight - padding;
         GetComponent<RectTransform>().sizeDelta = size;
     }
 
