@@ -139,12 +139,12 @@ public class MenuController : MonoBehaviour
         creditsElement = creditsTemplate.CloneTree();
         credits.clicked += CreditsButtonClicked;
 
-        Button backButton3 = creditsElement.Q<Button>("BackButton");
-        backButton3.clicked += backButtonClicked;
+        Button creditsBackButton = creditsElement.Q<Button>("BackButton");
+        creditsBackButton.clicked += backButtonClicked;
         settingsButtons = settingsTemplate.CloneTree(); //This is the clone
 
-        Button backButton2 = settingsButtons.Q<Button>("BackButton");
-        backButton2.clicked += backButtonClicked;
+        Button settingsBackButton = settingsButtons.Q<Button>("BackButton");
+        settingsBackButton.clicked += backButtonClicked;
         volumeSettings = settingsButtons.Q<Button>("VolumeSettings");
         volumeSettings.clicked += VolumeSettingsClicked;
         graphicSettings = settingsButtons.Q<Button>("GraphicSettings");
@@ -177,8 +177,8 @@ public class MenuController : MonoBehaviour
         qualityOptions.value = qualitychoices[3];
         qualityOptions.RegisterValueChangedCallback(OnChangeQuality);
 
-        Button backButton7 = qualitySettings.Q<Button>("Back");
-        backButton7.clicked += backClicked;
+        Button qualityBackButton = qualitySettings.Q<Button>("Back");
+        qualityBackButton.clicked += backClicked;
 
         // Index is stored as FPSChoice, while the actual rate is stored separately as
         // targetFrameRate.

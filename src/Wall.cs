@@ -96,9 +96,9 @@ public class Wall : MonoBehaviour
                 if(Vector3.Distance(col.transform.parent.position,collisionList.transform.parent.position) < 0.1f)
                 {
                     int doors = 0;
-                    foreach (Collider thingy in col.GetComponent<CollisionList>().colliders)
+                    foreach (Collider otherCollider in col.GetComponent<CollisionList>().colliders)
                     {
-                        if (thingy.CompareTag("door"))
+                        if (otherCollider.CompareTag("door"))
                         {
                             doors++;
                         }
