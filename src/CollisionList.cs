@@ -65,6 +65,9 @@ public class CollisionList : MonoBehaviour
         foreach (Collider c in MarkForRemoval)
         {
             colliders.Remove(c);
+        }
+        if (MarkForRemoval.Count > 0)
+        {
             CollidingWithPlayer = colliders.Exists(other => other != null && other.GetComponentInChildren<PlayerMovement>());
         }
         MarkForRemoval = new List<Collider>();
